@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class LocMusic : MonoBehaviour
+{
+	void Start ()
+	{
+	}
+
+	void Update ()
+	{
+	}
+}
