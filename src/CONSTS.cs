@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CONSTS : MonoBehaviour
 {
-    public static int NUMLEVELS;
+    public static int NUMLEVELS = 60;
 
     public const float BGW = 2048.0f;
     public const float BGH = 1152.0f;
@@ -49,6 +49,7 @@ public class CONSTS : MonoBehaviour
     public const float DIMLOCALPHA = 0.7f;
     public const float DIMFADEDUR = 0.3f;
     public const float DIMDUR = 0.3f;
+    public const float TR = 0.3f;
 
     public const int MSGNUMEXPRESSIONS = 3;
     public const float MSGDUR = 3.0f;

@@ -133,7 +133,7 @@ public class DKSpline : MonoBehaviour
     {
         if (phase == 0)
         {
-            segmenttimer += GC.dt;
+            segmenttimer += Game.GC.dt;
             // When a segment's time runs out, the timer keeps the overshoot for the next segment;
             // the target isn't moved on that frame and is placed on the next update.
             if (segmenttimer >= times[cursegment])

@@ -162,7 +162,7 @@ public class Fader : MonoBehaviour
     phase = -1;
   }
 
-  public void FadeIn(float dur, FadeMode fm, SAEB saeb, float delay = 0f)
+  public void FadeIn(float dur = CONSTS.THEFADEDUR, FadeMode fm = FadeMode.FM_LINEAR, SAEB saeb = SAEB.SAEB_STOP, float delay = 0f)
   {
     Fade(0f, 1f, dur, fm, saeb, delay);
   }
@@ -174,7 +174,7 @@ public class Fader : MonoBehaviour
     Fade(curAlpha, 1f, dur, fm, saeb, delay);
   }
 
-  public void FadeOut(float dur, FadeMode fm, SAEB saeb, float delay = 0f)
+  public void FadeOut(float dur, FadeMode fm = FadeMode.FM_LINEAR, SAEB saeb = SAEB.SAEB_STOP, float delay = 0f)
   {
     Fade(1f, 0f, dur, fm, saeb, delay);
   }
@@ -184,7 +184,7 @@ public class Fader : MonoBehaviour
     Fade(curAlpha, 0f, dur, fm, saeb, delay);
   }
 
-  public void FadeTo(float ea, float dur, FadeMode fm, SAEB saeb, float delay = 0f)
+  public void FadeTo(float ea, float dur, FadeMode fm = FadeMode.FM_LINEAR, SAEB saeb = SAEB.SAEB_STOP, float delay = 0f)
   {
     // Starts from the alpha of the first object and applies it to all of them.
     Fade(GetColor(0).a, ea, dur, fm, saeb, delay);

@@ -114,7 +114,7 @@ public class Mover : MonoBehaviour
             return;
     }
 
-    public void Move(Vector3 sp, Vector3 ep, float dur, MoveMode mm, Game.SAEB saeb, float delay = 0f, bool uselocal = true)
+    public void Move(Vector3 sp, Vector3 ep, float dur, MoveMode mm = MoveMode.MM_LINEAR, Game.SAEB saeb = Game.SAEB.SAEB_STOP, float delay = 0f, bool uselocal = true)
     {
         sPos = sp;
         ePos = ep;
@@ -139,7 +139,7 @@ public class Mover : MonoBehaviour
         moving = true;
     }
 
-    public void MoveTo(Vector3 ep, float dur, MoveMode mm, Game.SAEB saeb, float delay = 0f, bool uselocal = true)
+    public void MoveTo(Vector3 ep, float dur, MoveMode mm = MoveMode.MM_LINEAR, Game.SAEB saeb = Game.SAEB.SAEB_STOP, float delay = 0f, bool uselocal = true)
     {
         if (uselocal)
             Move(transform.localPosition, ep, dur, mm, saeb, delay, uselocal);
@@ -147,7 +147,7 @@ public class Mover : MonoBehaviour
             Move(transform.position, ep, dur, mm, saeb, delay, uselocal);
     }
 
-    public void MoveFrom(Vector3 sp, float dur, MoveMode mm, Game.SAEB saeb, float delay = 0f, bool uselocal = true)
+    public void MoveFrom(Vector3 sp, float dur, MoveMode mm = MoveMode.MM_LINEAR, Game.SAEB saeb = Game.SAEB.SAEB_STOP, float delay = 0f, bool uselocal = true)
     {
         if (uselocal)
             Move(sp, transform.localPosition, dur, mm, saeb, delay, uselocal);
@@ -155,7 +155,7 @@ public class Mover : MonoBehaviour
             Move(sp, transform.position, dur, mm, saeb, delay, uselocal);
     }
 
-    public void MoveBy(Vector3 d, float dur, MoveMode mm, Game.SAEB saeb, float delay = 0f, bool uselocal = true)
+    public void MoveBy(Vector3 d, float dur, MoveMode mm = MoveMode.MM_LINEAR, Game.SAEB saeb = Game.SAEB.SAEB_STOP, float delay = 0f, bool uselocal = true)
     {
         if (uselocal)
             Move(transform.localPosition, transform.localPosition + d, dur, mm, saeb, delay, uselocal);

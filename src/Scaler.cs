@@ -146,7 +146,7 @@ public class Scaler : MonoBehaviour
     }
 
 
-    public void Scale(Vector3 ss, Vector3 es, float dur, ScaleMode sm, Game.SAEB saeb, float delay = 0f, float overshoot = 0f)
+    public void Scale(Vector3 ss, Vector3 es, float dur, ScaleMode sm = ScaleMode.SM_LINEAR, Game.SAEB saeb = Game.SAEB.SAEB_STOP, float delay = 0f, float overshoot = 0f)
     {
         sScale = ss;
         eScale = es;
@@ -197,12 +197,12 @@ public class Scaler : MonoBehaviour
         scaling = true;
     }
 
-    public void ScaleIn(float dur, ScaleMode sm, Game.SAEB saeb, float delay = 0f, float overshoot = 0f)
+    public void ScaleIn(float dur, ScaleMode sm = ScaleMode.SM_LINEAR, Game.SAEB saeb = Game.SAEB.SAEB_STOP, float delay = 0f, float overshoot = 0f)
     {
         Scale(Vector3.zero, CONSTS.SCALEONE, dur, sm, saeb, delay, overshoot);
     }
 
-    public void ScaleOut(float dur, ScaleMode sm, Game.SAEB saeb, float delay = 0f, float overshoot = 0f)
+    public void ScaleOut(float dur, ScaleMode sm = ScaleMode.SM_LINEAR, Game.SAEB saeb = Game.SAEB.SAEB_STOP, float delay = 0f, float overshoot = 0f)
     {
         Scale(CONSTS.SCALEONE, Vector3.zero, dur, sm, saeb, delay, overshoot);
     }

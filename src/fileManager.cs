@@ -210,7 +210,7 @@ public static class fileManager {
 		}
 		return xDoc;
 	}
-	public static XmlElement createXMLElement(XmlDocument xmlObject, string elementName, string innerValue, string[] attributeList, string[] attributeValues){
+	public static XmlElement createXMLElement(XmlDocument xmlObject, string elementName, string innerValue = "", string[] attributeList = null, string[] attributeValues = null){
 		//create the element and then append the update
 		XmlElement xDataElement = xmlObject.CreateElement(elementName);
 

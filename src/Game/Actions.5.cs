@@ -1,8 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using com.ootii.Messages;
 using System.Collections.Generic;
-using ED;
 
 namespace Game
 {

@@ -1,9 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using global::ImageGalleryData;
 using System.Collections.Generic;
-using TLDB;
 
 namespace Game
 {

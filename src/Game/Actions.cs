@@ -6,23 +6,6 @@ using System.Collections.Generic;
 namespace Game {
 	public static partial class Actions {
 
-		public struct ActionPair {
-
-			public string LA;
-			public string IO;
-
-			public ActionPair (string _LA, InvObj _IO) {
-				LA = _LA;
-				IO = _IO.IOId;
-			}
-
-			public ActionPair (string _LA, string _IO) {
-				LA = _LA;
-				IO = _IO;
-			}
-
-		}
-
 		public static InvObj AIO;
 
 		private static Vector3 aiopos;
@@ -30,44 +13,6 @@ namespace Game {
 
 		private static Dictionary<ActionPair, IEnumerable> actiontable = new Dictionary<ActionPair, IEnumerable>()
 		{
-			//   ACTION                      INVENTORY OBJECT
-			// (LaId, IOID) => Action (Method)
-			//L00
-			{new ActionPair("PADMISSINGKEY",    "KEY"),            Action_C0_L00_KEY_DOOR()},
-			//L01
-			{new ActionPair("PEDESTALDIRTY",    "CLEANER"),        Action_C1_L01_CLEANER_PEDESTALDIRTY()},
-			{new ActionPair("PEDESTALFOAMED",   "SPONGE"),         Action_C1_L01_SPONGE_PEDESTALFOAMED()},
-			{new ActionPair("PEDESTALCLEAN",    "BUST"),           Action_C1_L01_BUST_PEDESTALCLEAN()},
-			{new ActionPair("PEDESTALDIRTY",    "BUST"),           Action_C1_L01_BUST_PEDESTALDIRTY()},
-			//L02
-			{new ActionPair("CODE1NOBATTERY",   "BLACKLIGHT"),     Action_C1_L02_BLACKLIGHT_PAINTING(1)},
-			{new ActionPair("CODE2NOBATTERY",   "BLACKLIGHT"),     Action_C1_L02_BLACKLIGHT_PAINTING(2)},
-			{new ActionPair("CODE3NOBATTERY",   "BLACKLIGHT"),     Action_C1_L02_BLACKLIGHT_PAINTING(3)},
-			{new ActionPair("CODE4NOBATTERY",   "BLACKLIGHT"),     Action_C1_L02_BLACKLIGHT_PAINTING(4)},
-			{new ActionPair("PAINTINGNOCODE1",  "BLACKLIGHT"),     Action_C1_L02_BLACKLIGHT_ZPAINTING(1)},
-			{new ActionPair("PAINTINGNOCODE2",  "BLACKLIGHT"),     Action_C1_L02_BLACKLIGHT_ZPAINTING(2)},
-			{new ActionPair("PAINTINGNOCODE3",  "BLACKLIGHT"),     Action_C1_L02_BLACKLIGHT_ZPAINTING(3)},
-			{new ActionPair("PAINTINGNOCODE4",  "BLACKLIGHT"),     Action_C1_L02_BLACKLIGHT_ZPAINTING(4)},
-			{new ActionPair("PAINTINGNOCODE1",  "BLACKLIGHT_EMPTY"),Action_C1_L02_BLACKLIGHT_EMPTY_PAINTING()},
-			{new ActionPair("PAINTINGNOCODE2",  "BLACKLIGHT_EMPTY"),Action_C1_L02_BLACKLIGHT_EMPTY_PAINTING()},
-			{new ActionPair("PAINTINGNOCODE3",  "BLACKLIGHT_EMPTY"),Action_C1_L02_BLACKLIGHT_EMPTY_PAINTING()},
-			{new ActionPair("PAINTINGNOCODE4",  "BLACKLIGHT_EMPTY"),Action_C1_L02_BLACKLIGHT_EMPTY_PAINTING()},
-			{new ActionPair("CODE1",            "BLACKLIGHT"),     Action_C1_L02_BLACKLIGHT_PAINTING(1)},
-			{new ActionPair("CODE2",            "BLACKLIGHT"),     Action_C1_L02_BLACKLIGHT_PAINTING(2)},
-			{new ActionPair("CODE3",            "BLACKLIGHT"),     Action_C1_L02_BLACKLIGHT_PAINTING(3)},
-			{new ActionPair("CODE4",            "BLACKLIGHT"),     Action_C1_L02_BLACKLIGHT_PAINTING(4)},
-			//L03
-			{new ActionPair("SPIDERCLOSEUP",	"JAR"),			   Action_C1_L03_JAR_CUPBOARDDOOR()},
-			{new ActionPair("CUPBOARDDOORSPIDER",	"KEY"),		   Action_C1_L03_KEY_CUPBOARDDOOR()},
-			{new ActionPair("CUPBOARDDOOR", "KEY"),         	   Action_C1_L03_KEY_CUPBOARDDOOR()},
-			//L04
-			{new ActionPair("CUTTER", "BROOM"),                    Action_C1_L04_BROOM_BROKENGLASS()},
-			{new ActionPair("BROKENGLASS", "BROOM"),               Action_C1_L04_BROOM_BROKENGLASS()},
-			{new ActionPair("TRIANGLECOVER", "TRIANGLE"),          Action_C1_L04_TRIANGLE_TRIANGLECOVER()},
-			{new ActionPair("VALVEPLACE", "VALVE"),                Action_C1_L04_VALVE_VALVEPLACE()},
-			//L05
-			{new ActionPair("BOXCOVER", "CUTTER"),                 Action_C1_L05_CUTTER_CLOSEDBOX()},
-			{new ActionPair("CLOSEDBOX", "CUTTER"),                Action_C1_L05_CUTTER_CLOSEDBOX()},
 		};
 
 		public static bool CheckForAction (ActionPair ap) {

@@ -137,7 +137,7 @@ namespace Game {
 			GC.Instance.goDimGame.SetActive(true);
 			GC.Instance.faderDimGame.SetOpaque();
 			GC.Instance.HG.PauseTime(true);
-			GC.Instance.MusicPause(SND.MUS_CL, true, true, false);
+			GC.Instance.MusicPause(SND.MUS_CLT2, true, true, false);
 			GC.Instance.cvsmgrMainMenu.Open();
 		}
 
@@ -145,7 +145,7 @@ namespace Game {
 			GC.Instance.faderDimGame.SetTransparent();
 			GC.Instance.goDimGame.SetActive(false);
 			GC.Instance.HG.PauseTime(false);
-			GC.Instance.MusicPause(SND.MUS_CL, false, true, true);
+			GC.Instance.MusicPause(SND.MUS_CLT2, false, true, true);
 		}
 
 		public void OnClickedGoToMap () {

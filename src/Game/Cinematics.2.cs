@@ -195,7 +195,7 @@ namespace Game
 
             chMorty.Show();
 
-            if (GC.Instance.curmusic != MUSIC.INVALID)
+            if (GC.Instance.curmusic != SND.MUS_NONE)
             {
                 GC.Instance.MusicFadeIn(GC.Instance.curmusic, true, 0.5f, false);
             }

@@ -10,8 +10,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Extensions;
-using DG.Tweening;
 
 namespace Game
 {

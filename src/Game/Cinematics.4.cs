@@ -5,14 +5,8 @@ using System;
 
 namespace Game
 {
-    public class Cinematics : MonoBehaviour
+    public partial class Cinematics : MonoBehaviour
     {
-        public GameObject		AS0;
-        public GameObject		AS1;
-        public GameObject		AS2;
-        private Dictionary<string, Person> Persons;
-
-        public int				phase;
 
         IEnumerator LevelIntro07()
         {

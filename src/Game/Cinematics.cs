@@ -131,6 +131,7 @@ namespace Game
             {
                 transform.parent.SetParent(GC.Instance.GetADestroy(),true);     
                 GC.Instance.goSkip.SetActive(false);
+                GC.Instance.goSkip.GetComponent<Clickable>().Click.RemoveListener(OnClickedSkip);
 
                 GC.Instance.nextgs = GS.GS_PLAYING;
                 GC.Instance.nextphase = 0;
@@ -169,6 +170,7 @@ namespace Game
                 transform.parent.SetParent(GC.Instance.GetADestroy(),true);
 
                 GC.Instance.goSkip.SetActive(false);
+                GC.Instance.goSkip.GetComponent<Clickable>().Click.RemoveListener(OnClickedSkip);
 
                 GC.Instance.nextgs = GS.GS_PLAYING;
                 GC.Instance.nextphase = 0;
@@ -187,6 +189,7 @@ namespace Game
         void Init()
         {
             GC.Instance.SetupScreenIntroOutro();
+            GC.Instance.goSkip.GetComponent<Clickable>().Click.AddListener(OnClickedSkip);
             cbak = GC.Instance.camMain.backgroundColor;
 
             List<Transform> cltr = new List<Transform>(APERSONS.GetComponentsInChildren<Transform>(true));
@@ -217,6 +220,7 @@ namespace Game
                 showca              =   true;
             }
         }
+        void OnClickedSkip() { if(phase == 1) phase = 50; }     //  Skip button: only while the story runs
         IEnumerator DisplayCA()
         {
             locCTitle.Term =   "Chapter/Chapter";                                           tmptCTitle.text     +=   " " +   GC.Instance.curchapter.ToString();

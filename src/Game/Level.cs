@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
-using DG.Tweening;
 using System.Linq;
 using UnityEngine.UI;
 
@@ -602,7 +601,7 @@ namespace Game {
 			return Inv.ContainsKey(id);
 		}
 
-		public PieceHidden FindPCH(string id, int ord) {
+		public PieceHidden FindPCH(string id, int ord = 0) {
 			return PCHs.Single(pch => pch.ID == id && pch.Ord == ord);
 		}
 

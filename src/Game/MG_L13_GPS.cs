@@ -72,6 +72,8 @@ namespace Game
 
 		void Start()
 		{
+			Level.Instance.CB_SaveLevel += SaveData;
+			Level.Instance.CB_LoadLevel += LoadData;
 			phase = -1;
 
 			var t = (TextAsset)Resources.Load("gamedata/Maze");

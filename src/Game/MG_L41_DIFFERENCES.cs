@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
-using SAEB = SceneActionsEaseBehavior;
 
 namespace Game
 {

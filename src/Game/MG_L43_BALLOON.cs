@@ -1,6 +1,5 @@
 using System.Xml;
 using UnityEngine;
-using SAEB = SceneActionsEaseBehavior;
 
 
 namespace Game

@@ -90,7 +90,7 @@ namespace Game
             sbBubble.Hide();
         }
 
-        public float Move(float speedmult = 1f, Mover.MoveMode mm = Mover.MoveMode.MM_LINEAR)
+        public float Move(float speedmult = 1f, Mover.MoveMode mode = Mover.MoveMode.MM_LINEAR)
         {
             Vector3    d = Waypoints[curWaypoint].localPosition - transform.localPosition;
             float     completed = Mathf.Max(Mathf.Abs(d.x) / MOVESPEED.x, Mathf.Abs(d.y) / MOVESPEED.y) / speedmult;

@@ -1,0 +1,28 @@
+// Mini-game of level 44, the rotators behind the mechanism door (found by ID "ROTATORS"). Its rule
+// is not in the source: Actions.5 only calls the inherited ResetMG(-1) once the four heads are
+// placed and the door opens. It keeps the skip-puzzle state with the level save.
+using System.Xml;
+
+namespace Game
+{
+    public class MG_L44_ROTATORS : MiniGame
+    {
+        private void Start()
+        {
+            Level.Instance.CB_SaveLevel += SaveData;
+            Level.Instance.CB_LoadLevel += LoadData;
+            phase = -1;
+        }
+
+        public void SaveData(XmlDocument xmldoc)
+        {
+            SaveMGData(xmldoc);
+        }
+
+        public void LoadData(XmlDocument xmldoc, bool valid)
+        {
+            if (valid)
+                LoadMGData(xmldoc);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+// The montage background of level 41's differences puzzle (SI "MGL41_BG"); Actions.5 only fades it
+// in through its Fader, so it adds nothing to SpecialImg.
+namespace Game
+{
+    public class Montage : SpecialImg
+    {
+    }
+}
