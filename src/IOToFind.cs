@@ -22,16 +22,13 @@ public class IOToFind : MonoBehaviour
     private Fader fader;
     private Scaler scaler;
 
-    // -1 idle in the bar, 1 moving to targetPos, 10-11 found: fading out of the bar
+    // -1 idle in the bar, 1 moving to targetPos, 10-11 complete: handed over, fading out of the bar
     private int phase = -1;
 
     // Names are "IOTF_<ID>"
     public void SetupID()
     {
         ID = gameObject.name.Substring(5);
-
-        // slot pitch of both bars (Level.RecalcPositionsIO / RecalcPositionsIOTF) by frame orientation
-        CONSTS.IOOFFSET = GC.Instance.Horizontal ? new Vector3(CONSTS.IODELTACORH, 0f) : new Vector3(0f, -CONSTS.IODELTACORV);
     }
 
     void Awake()
@@ -64,8 +61,9 @@ public class IOToFind : MonoBehaviour
             if (!mover.moving)
                 phase = -1;
         }
-        else if (phase == 10)
+        else if (phase == 10)           // complete: hand over to Level (builds the InvObj from PCIs), leave the bar
         {
+            Level.Instance.IOTFFound(this);
             scaler.Reset();
             fader.FadeOut(CONSTS.IOFADEDUR);
             phase++;
@@ -103,11 +101,11 @@ public class IOToFind : MonoBehaviour
         if (Level.Instance.phase < 0)
             return;
 
-        // a piece has landed: it holds one save block (PieceHidden.PieceFound); IOTFFound releases the last
+        // a piece has landed: it holds one save block (PieceHidden.PieceFound); IOTFFound releases the last.
+        // IOTFFound follows in Update, after Level.PieceFound has done its own tutorial steps for this piece.
         if (numpiecesleft == 0 && !found)
         {
             found = true;
-            Level.Instance.IOTFFound(this);
             phase = 10;
         }
         else

@@ -95,6 +95,8 @@ namespace Game
 		// bottom frame, or right of the side frame.
 		public void SetupScreenLevel() {
 			SetupScreen();
+			// slot pitch of the inventory bars (Level.RecalcPositionsIO / RecalcPositionsIOTF)
+			CONSTS.IOOFFSET = Horizontal ? new Vector3(CONSTS.IODELTACORH, 0f) : new Vector3(0f, -CONSTS.IODELTACORV);
 			if (Horizontal) SetPos(AnchorTLG, -964f, (CONSTS.LBGH + CONSTS.MFHH) * 0.5f);
 			else SetPos(AnchorTLG, -CONSTS.BGW * 0.5f + CONSTS.MFWV, CONSTS.LBGH * 0.5f);
 		}
@@ -233,10 +235,6 @@ namespace Game
 		}
 
 		/************************* Sign-in and links *************************/
-
-		void FB_Init() {
-			FB.Init();
-		}
 
 		public bool FB_IsLoggedIn() {
 			return FB.IsInitialized && FB.IsLoggedIn;

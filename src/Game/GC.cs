@@ -105,7 +105,7 @@ namespace Game
 			music.Volume = CONSTS.MUSICVOLUME;
 			SetupScreenStartScreen();
 			cvsmgrMainMenu.Init();
-			FB_Init();
+			Facebook.Unity.FB.Init();
 			purchaser = new Purchaser();
 			purchaser.Init();
 			// both dim layers set up once; the game starts dark and StartScreen undims it

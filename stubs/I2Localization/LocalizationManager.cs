@@ -16,6 +16,8 @@ namespace I2.Loc
         static Dictionary<string, string[]> terms;
         static int cur = -1;
 
+        static LocalizationManager() { EngineLoop.ResetHooks += () => names = null; }
+
         static void Ensure()
         {
             if (names != null) return;

@@ -170,6 +170,20 @@ namespace UnityEngine
             return !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false);
         }
 
+        // As the engine's serializer does for a new component of the game: its serialized events,
+        // lists, arrays and [Serializable] objects start empty rather than null.
+        internal static void InitSerialized(Component c)
+        {
+            if (c.GetType().Assembly == stubs) return;
+            foreach (FieldInfo f in Plan(c.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(c) != null || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType) continue;
+                if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(t));
+            }
+        }
+
         static bool Element(Type e)
         {
             return !e.IsArray && !(e.IsGenericType && e.GetGenericTypeDefinition() == typeof(List<>)) && Serializable(e);

@@ -61,6 +61,7 @@ namespace UnityEngine
                 foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
                     if (req != null && GetComponent(req) == null) AddComponent(req);
             Component c = AddRaw(type);
+            Cloner.InitSerialized(c);
             if (activeInHierarchy) c.Refresh();
             return c;
         }
