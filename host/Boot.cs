@@ -135,20 +135,22 @@ namespace GameHost
             gc.BtnTRExit.AddComponent<Fader>();
             gc.BtnTRExit.SetActive(false);
 
-            GameObject MapButton(string name, bool shine)
+            // the map buttons sit apart on the screen's edges (UI units), so each can be clicked
+            GameObject MapButton(string name, bool shine, float x, float y)
             {
                 GameObject b = MakeSprite(name, ui, true);
+                b.transform.localPosition = new Vector3(x, y, 0f);
                 b.AddComponent<Clickable>();
                 if (shine) MakeSprite("Shine", b.transform).AddComponent<Fader>();
                 b.SetActive(false);
                 return b;
             }
-            gc.BtnMapArrowLeft = MapButton("BtnMapArrowLeft", false);
-            gc.BtnMapArrowRight = MapButton("BtnMapArrowRight", false);
-            gc.BtnMapMenu = MapButton("BtnMapMenu", false);
-            gc.BtnTrophy = MapButton("BtnTrophy", true);
-            gc.BtnPhotoAlbum = MapButton("BtnPhotoAlbum", true);
-            gc.BtnPrivateCollection = MapButton("BtnPrivateCollection", true);
+            gc.BtnMapArrowLeft = MapButton("BtnMapArrowLeft", false, -700f, 0f);
+            gc.BtnMapArrowRight = MapButton("BtnMapArrowRight", false, 700f, 0f);
+            gc.BtnMapMenu = MapButton("BtnMapMenu", false, -700f, 500f);
+            gc.BtnTrophy = MapButton("BtnTrophy", true, 300f, -500f);
+            gc.BtnPhotoAlbum = MapButton("BtnPhotoAlbum", true, 450f, -500f);
+            gc.BtnPrivateCollection = MapButton("BtnPrivateCollection", true, 600f, -500f);
 
             gc.goDimGame = MakeSprite("DimGame", ui);
             gc.faderDimGame = gc.goDimGame.AddComponent<Fader>();
@@ -187,11 +189,14 @@ namespace GameHost
             Transform t = mf.goBG.transform;	// the whole frame shows and hides with its background
             mf.BtnHint = MakeSprite("BtnHint", t, true).AddComponent<HintButton>();
             mf.BtnHint.imFiller = Make<Image>("Filler", mf.BtnHint.transform, true);
+            mf.BtnHint.imFiller.sprite = Blank();	// the hint starts from its middle
             mf.BtnHint.goReady = MakeSprite("Ready", mf.BtnHint.transform);
             mf.BtnSkipPuzzle = MakeSprite("BtnSkipPuzzle", t, true).AddComponent<SkipPuzzleButton>();
             mf.BtnSkipPuzzle.imFiller = Make<Image>("Filler", mf.BtnSkipPuzzle.transform, true);
             mf.BtnMenu = MakeSprite("BtnMenu", t, true).AddComponent<MenuButton>();
             mf.srMouse = MakeSprite("Mouse", t).GetComponent<SpriteRenderer>();
+            mf.srMouse.gameObject.AddComponent<Fader>();	// the caught mouse fades and scales in
+            mf.srMouse.gameObject.AddComponent<Scaler>();
             mf.AIOTF = Make("AIOTF", t).transform;
             mf.AIO = Make("AIO", t).transform;
             mf.AHourglass = Make("AHourglass", t).transform;
@@ -202,6 +207,18 @@ namespace GameHost
             mf.tMouseMeterMask = Make("MouseMeterMask", mf.goMouseMeter.transform).transform;
             mf.goVerlauf = MakeSprite("Verlauf", t);
             mf.goBlack = MakeSprite("Black", t);
+            // the buttons sit apart in the frame's band (above the bottom centre, or right of the top left)
+            // and the inventory starts clear of them, so each can be clicked
+            void At(Component c, float hx, float hy, float vx, float vy)
+            {
+                c.transform.localPosition = mfo == MainFrame.MFORIENTATION.MFO_HORIZONTAL ? new Vector3(hx, hy) : new Vector3(vx, vy);
+            }
+            At(mf.BtnMenu, -720f, 160f, 45f, -40f);
+            At(mf.BtnHint, -720f, 60f, 125f, -40f);
+            At(mf.BtnSkipPuzzle, -620f, 110f, 85f, -110f);
+            At(mf.AIOTF, -250f, 110f, 85f, -450f);	// objects to find line up leftwards (upwards)
+            At(mf.AIO, 0f, 110f, 85f, -600f);		// inventory objects rightwards (downwards)
+            At(mf.goMouseHole.transform, -620f, 190f, 85f, -1100f);
             return mf;
         }
 
@@ -313,13 +330,16 @@ namespace GameHost
             CLOToFind clotf = Prefab<CLOToFind>("CLOToFind", typeof(Mover), typeof(CLOToFind));
             clotf.srBG = MakeSprite("BG", Make("BGPivot", clotf.transform).transform).GetComponent<SpriteRenderer>();
             clotf.scalerBG = clotf.srBG.gameObject.AddComponent<Scaler>();
+            clotf.faderBG = clotf.srBG.gameObject.AddComponent<Fader>();	// CLevel.Start sizes the slots from its sprite
             clotf.srSilh = MakeSprite("Silhouette", Make("SilhPivot", clotf.transform).transform).GetComponent<SpriteRenderer>();
             clotf.scalerSilh = clotf.srSilh.gameObject.AddComponent<Scaler>();
             gc.refCLOTF = clotf;
 
             GameObject ca = Prefab<Fader>("ChapterAnnouncement", typeof(Fader)).gameObject;
+            var texts = new System.Collections.Generic.List<GameObject>();
             foreach (string n in new[] { "Chapter Title", "Chapter Subtitle" })
-                Make(n, ca.transform, false, typeof(TextMeshPro), typeof(Localize));
+                texts.Add(Make(n, ca.transform, false, typeof(TextMeshPro), typeof(Localize)));
+            ca.GetComponent<Fader>().objs = texts.ToArray();	// the card fades its texts
             gc.refChapterAnnouncement = ca;
 
             gc.psCLOFlying = Prefab<ParticleSystem>("psCLOFlying", typeof(ParticleSystem));

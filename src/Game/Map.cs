@@ -379,7 +379,7 @@ namespace Game {
       camtargetpos = camMain.transform.localPosition;
     }
     void UpdateButtons() {
-      Fader ftrophy = GC.Instance.BtnTrophy.GetComponentInChildren<Fader>();
+      Fader ftrophy = GC.Instance.BtnTrophy.GetComponentInChildren<Fader>(true);
       SpriteRenderer srtrophyshine = ftrophy.GetComponent<SpriteRenderer>();
       ftrophy.StopFade();
       srtrophyshine.enabled = false;
@@ -390,7 +390,7 @@ namespace Game {
           break;
         }
       }
-      Fader fprivatecollection = GC.Instance.BtnPrivateCollection.GetComponentInChildren<Fader>();
+      Fader fprivatecollection = GC.Instance.BtnPrivateCollection.GetComponentInChildren<Fader>(true);
       SpriteRenderer srprivatecollectionshine = fprivatecollection.GetComponent<SpriteRenderer>();
       fprivatecollection.StopFade();
       srprivatecollectionshine.enabled = false;
@@ -402,7 +402,7 @@ namespace Game {
         srprivatecollectionshine.enabled = true;
         fprivatecollection.Fade(0f,1f,0.5f,Fader.FadeMode.FM_LINEAR,SAEB.SAEB_PINGPONG);
       }
-      Fader fphotoalbum = GC.Instance.BtnPhotoAlbum.GetComponentInChildren<Fader>();
+      Fader fphotoalbum = GC.Instance.BtnPhotoAlbum.GetComponentInChildren<Fader>(true);
       SpriteRenderer srphotoalbumshine = fphotoalbum.GetComponent<SpriteRenderer>();
       fphotoalbum.StopFade();
       srphotoalbumshine.enabled = false;
@@ -416,13 +416,13 @@ namespace Game {
     }
     public void CleanUpButtons() {
       GC.Instance.BtnPrivateCollection.GetComponent<Clickable>().Click.RemoveListener(OnClickedPrivateCollection);
-      GC.Instance.BtnPrivateCollection.GetComponentInChildren<Fader>().StopFade();
+      GC.Instance.BtnPrivateCollection.GetComponentInChildren<Fader>(true).StopFade();
       GC.Instance.BtnPrivateCollection.SetActive(false);
       GC.Instance.BtnTrophy.GetComponent<Clickable>().Click.RemoveListener(OnClickedTrophy);
-      GC.Instance.BtnTrophy.GetComponentInChildren<Fader>().StopFade();
+      GC.Instance.BtnTrophy.GetComponentInChildren<Fader>(true).StopFade();
       GC.Instance.BtnTrophy.SetActive(false);
       GC.Instance.BtnPhotoAlbum.GetComponent<Clickable>().Click.RemoveListener(OnClickedPhotoAlbum);
-      GC.Instance.BtnPhotoAlbum.GetComponentInChildren<Fader>().StopFade();
+      GC.Instance.BtnPhotoAlbum.GetComponentInChildren<Fader>(true).StopFade();
       GC.Instance.BtnPhotoAlbum.SetActive(false);
       GC.Instance.BtnMapArrowLeft.GetComponent<Clickable>().Click.RemoveListener(OnClickedMapArrowLeft);
       GC.Instance.BtnMapArrowLeft.SetActive(false);

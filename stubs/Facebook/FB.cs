@@ -34,6 +34,9 @@ namespace Facebook.Unity
     {
         static string user;
 
+        // The engine's reset (a fresh start in tests) signs out.
+        static FB() { EngineLoop.ResetHooks += () => user = null; }
+
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get { return user != null; } }
 

@@ -3,10 +3,13 @@
  * root with its containers ALBG, ALD, ALI, APCHS, AIOTFS, AZOOMS, ASI, AANIM, AMG, the message
  * bubble and the twinkler — and builders for the objects the level code finds in them by name:
  * LD_<id> details, LI_<id> images, SI_<id> special images, PCH_<id>_<n> hidden pieces, IOTF_<id>
- * objects to find with their PCI_<id>_<n> pieces, Z_<id> close-ups and Prefab_<ID> mini-games.
+ * objects to find with their PCI_<id>_<n> pieces, Z_<id> close-ups and Prefab_<ID> mini-games;
+ * the mice in AMICE, ROLLER_<id> handles, tap targets and the cleaning widgets of levels 1, 4 and
+ * 53; and the pointer helpers the level tests share (press, drag an inventory object).
  */
 using System;
 using UnityEngine;
+using UnityEngine.Events;
 using TMPro;
 using I2.Loc;
 using GC = Game.GC;
@@ -17,7 +20,7 @@ namespace Game.Tests
     {
         public GameObject root;
         public Level level;
-        public Transform ALBG, ALD, ALI, APCHS, AIOTFS, AZOOMS, ASI, AANIM, AMG;
+        public Transform ALBG, ALD, ALI, APCHS, AIOTFS, AZOOMS, ASI, AANIM, AMG, AMICE;
 
         // A location detail with a collider and its twinkle sprite.
         public LocDet LocDet(string id, Vector3 pos, Transform parent = null, Zoom zoom = null)
@@ -37,16 +40,20 @@ namespace Game.Tests
         public LocImg LocImg(string id, Transform parent = null)
         {
             GameObject go = Fixture.SpriteGo("LI_" + id, parent ?? ALI);
-            go.AddComponent<Fader>();
-            return go.AddComponent<LocImg>();
+            LocImg li = go.AddComponent<LocImg>();
+            li.fader = go.AddComponent<Fader>();        // set in the scene too: an image built off has no Awake yet
+            li.sr = go.GetComponent<SpriteRenderer>();
+            return li;
         }
 
         public T SpecialImg<T>(string id) where T : SpecialImg
         {
             GameObject go = Fixture.SpriteGo("SI_" + id, ASI);
-            go.AddComponent<Fader>();
-            go.AddComponent<Mover>();
-            return go.AddComponent<T>();
+            T si = go.AddComponent<T>();
+            si.fader = go.AddComponent<Fader>();
+            si.mover = go.AddComponent<Mover>();
+            si.sr = go.GetComponent<SpriteRenderer>();
+            return si;
         }
 
         public PieceHidden Piece(string id, int ord, Vector3 pos, Transform parent = null)
@@ -65,7 +72,9 @@ namespace Game.Tests
             for (int i = 0; i < n; i++)
             {
                 GameObject p = Fixture.SpriteGo("PCI_" + id + "_" + i, go.transform);
-                p.AddComponent<PieceInv>().fader = p.AddComponent<Fader>();
+                PieceInv pci = p.AddComponent<PieceInv>();
+                pci.fader = p.AddComponent<Fader>();
+                pci.sr = p.GetComponent<SpriteRenderer>();
             }
             return go.AddComponent<IOToFind>();
         }
@@ -93,6 +102,145 @@ namespace Game.Tests
         public T MiniGame<T>(string id) where T : MiniGame
         {
             return Fixture.Go("Prefab_" + id, AMG).AddComponent<T>();
+        }
+
+        // A location animation LA_<id> (in AANIM) whose Default state ends after len seconds.
+        public LocAnim LocAnim(string id, Transform parent = null, float len = 0.5f)
+        {
+            GameObject go = Fixture.SpriteGo("LA_" + id, parent ?? AANIM);
+            LocAnim la = go.AddComponent<LocAnim>();
+            la.sr = go.GetComponent<SpriteRenderer>();
+            la.fader = go.AddComponent<Fader>();
+            la.ator = go.AddComponent<Animator>();
+            la.ator.runtimeAnimatorController = new RuntimeAnimatorController().AddState("Stopped").AddState("Default", len, "Stopped");
+            return la;
+        }
+
+        // A mouse in AMICE (found by name): its collider and Clickable, the image that peeks in.
+        public Mouse Mouse(string name, Vector3 pos)
+        {
+            if (AMICE == null) AMICE = Fixture.Go("AMICE", root.transform).transform;
+            GameObject go = Fixture.Go(name, AMICE, typeof(BoxCollider2D), typeof(Clickable), typeof(Mouse));
+            go.transform.localPosition = pos;
+            go.GetComponent<BoxCollider2D>().size = new Vector2(100, 100);
+            Mouse m = go.GetComponent<Mouse>();
+            m.clickable = go.GetComponent<Clickable>();
+            m.c2d = go.GetComponent<Collider2D>();
+            GameObject img = Fixture.SpriteGo("Image", go.transform);
+            m.srImage = img.GetComponent<SpriteRenderer>();
+            m.fader = img.AddComponent<Fader>();
+            m.mover = img.AddComponent<Mover>();
+            img.AddComponent<Rotator>();
+            return m;
+        }
+
+        // A handle ROLLER_<id> turned by dragging around it.
+        public Roller Roller(string id, Vector3 pos, Transform parent)
+        {
+            GameObject go = Fixture.SpriteGo("ROLLER_" + id, parent, true);
+            go.GetComponent<BoxCollider2D>().size = new Vector2(120, 120);
+            go.transform.localPosition = pos;
+            Roller r = go.AddComponent<Roller>();
+            r.trTarget = go.transform;
+            return r;
+        }
+
+        // A tap target, hidden until an action shows it; the scene wires its Tap event to tap.
+        // busy is false as the scene holds it (level 1's action shows it without clearing it).
+        public Tapper Tapper(string name, Vector3 pos, int taps, UnityAction tap)
+        {
+            GameObject go = Fixture.SpriteGo(name, root.transform);
+            go.transform.localPosition = pos;
+            go.AddComponent<CircleCollider2D>().radius = 60;
+            Tapper t = go.AddComponent<Tapper>();
+            t.sr = go.GetComponent<SpriteRenderer>();
+            t.c2d = go.GetComponent<Collider2D>();
+            t.sr.enabled = t.c2d.enabled = false;
+            t.TapsRequired = t.TapsRemaining = taps;
+            t.busy = false;
+            if (tap != null) t.Tap.AddListener(tap);
+            return t;
+        }
+    }
+
+    // The widgets of the levels that teach them, with the details and images their actions use.
+    public static class LevelWidgets
+    {
+        // Level 1: the dirty pedestal (CLEANER, sprayed by the tapper in 3 taps), the foamed one
+        // (SPONGE, rubbed by CleanerSwiper) and the clean one (BUST completes the level); state
+        // is the one that shows (DIRTY, FOAMED or CLEAN).
+        public static void Pedestal(this LevelScene ls, string state = "DIRTY")
+        {
+            foreach (string id in new[] { "CLEANER", "SPONGE", "BUST" }) ls.ObjectToFind(id, 1).found = true;
+            Vector3 at = new Vector3(300, 0);
+            LocImg foam = null;
+            foreach (string s in new[] { "DIRTY", "FOAMED", "CLEAN" })
+            {
+                ls.LocDet("PEDESTAL" + s, at).gameObject.SetActive(s == state);
+                LocImg li = ls.LocImg("PEDESTAL" + s);
+                li.gameObject.SetActive(s == state || s == "CLEAN");
+                if (s == "FOAMED") foam = li;
+            }
+            foreach (string id in new[] { "PEDESTALDOOROPEN", "LETTER" }) ls.LocImg(id).gameObject.SetActive(false);
+            ParticleSystem.MainModule spray = ls.LevelComponent<ParticleSystem>("PS_L01_CLEANER").main;
+            spray.duration = 0.5f;
+            SprayTap st = ls.LevelComponent<SprayTap>("Sprayer");
+            st.tapper = ls.Tapper("SprayTapper", at + new Vector3(0, 150), 3, st.Spray);
+            GameObject go = Fixture.SpriteGo("CleanerSwiper", ls.root.transform);
+            go.AddComponent<CircleCollider2D>().radius = 100;
+            go.GetComponent<SpriteRenderer>().enabled = go.GetComponent<Collider2D>().enabled = false;
+            CleanerSwipe cs = go.AddComponent<CleanerSwipe>();
+            cs.AS = go.AddComponent<AudioSource>();
+            cs.AC = new[] { AudioClip.Create("Rub0", 4410, 1, 44100, false), AudioClip.Create("Rub1", 4410, 1, 44100, false) };
+            cs.SoundThresholdRadFrac = 0.5f;
+            cs.SwipesLengthRequired = 1000f;
+            cs.ldTarget = ls.ALD.Find("LD_PEDESTALFOAMED").GetComponent<LocDet>();
+            cs.liTarget = foam;
+        }
+
+        // Level 4: the MANHOLE close-up where the VALVE goes on its place and is turned by
+        // ROLLER_VALVE to stop the WATER; the broken glass and the triangle cover still to do.
+        public static Roller Manhole(this LevelScene ls)
+        {
+            ls.ObjectToFind("VALVE", 1).found = true;
+            ls.AZOOMS.localPosition = new Vector3(-800, 0);     // the close button on the screen
+            Zoom z = ls.Zoom("MANHOLE", ls.LocDet("MANHOLE", new Vector3(300, 100)));
+            Roller r = ls.Roller("VALVE", new Vector3(300, 0), z.transform);     // under the place
+            ls.LocDet("VALVEPLACE", new Vector3(300, 0), z.ALD.transform);
+            ls.LocImg("VALVE", z.ALI.transform).gameObject.SetActive(false);
+            ls.LocAnim("WATER", null, 100f).Enabled = true;
+            ls.LocDet("BROKENGLASS", new Vector3(-300, 100));
+            ls.LocDet("TRIANGLECOVER", new Vector3(-300, -150));
+            return r;
+        }
+
+        // Level 53: dust balls DIRT0 and DIRT1 beaten by the Tapper with the DUSTBEATER, 2 taps each.
+        public static CleanerTap DustBalls(this LevelScene ls)
+        {
+            ls.ObjectToFind("DUSTBEATER", 1).found = true;
+            var pos = new Transform[2];
+            for (int i = 0; i < 2; i++)
+            {
+                ls.LocDet("DIRT" + i, new Vector3(300 - 600 * i, 0));
+                ls.LocImg("DIRT" + i);
+                pos[i] = Fixture.Go("TapperPos" + i, ls.root.transform).transform;
+                pos[i].localPosition = new Vector3(300 - 600 * i, 200);
+            }
+            Tapper t = ls.Tapper("Tapper", Vector3.zero, 1, null);
+            CleanerTap ct = t.gameObject.AddComponent<CleanerTap>();
+            t.Tap.AddListener(ct.Tap);
+            ct.TapsRequired = 2;
+            ct.tTapperPos = pos;
+            ct.psDust = ls.LevelComponent<ParticleSystem>("PS_DUST");
+            ct.siDustbeater = ls.SpecialImg<SpecialImg>("DUSTBEATER");
+            ct.siDustbeater.gameObject.AddComponent<Rotator>();
+            ct.siDustbeater.gameObject.SetActive(false);
+            return ct;
+        }
+
+        public static T LevelComponent<T>(this LevelScene ls, string name) where T : Component
+        {
+            return Fixture.Go<T>(name, ls.root.transform);
         }
     }
 
@@ -136,7 +284,12 @@ namespace Game.Tests
             go.layer = GameHost.Boot.UILAYER;
             Msg m = go.GetComponent<Msg>();
             m.fader = go.GetComponent<Fader>();
-            SpriteRenderer Sr(string n) { return SpriteGo(n, go.transform).GetComponent<SpriteRenderer>(); }
+            SpriteRenderer Sr(string n)     // off until a message shows them
+            {
+                SpriteRenderer sr = SpriteGo(n, go.transform).GetComponent<SpriteRenderer>();
+                sr.enabled = false;
+                return sr;
+            }
             m.srFaceMortimer = Sr("FaceMortimer");
             m.srFaceKate = Sr("FaceKate");
             m.srFaceMortimerExpression = new SpriteRenderer[5];
@@ -164,6 +317,38 @@ namespace Game.Tests
             Until(() => Game.Level.Instance != null && Game.Level.Instance.phase == 0);
             NoErrors();
             return Game.Level.Instance;
+        }
+
+        // The On attribute of the levelsave.xml element tag (LocDet, LocImg, PCH, InvObj, IOTF, PCI)
+        // with this ID, null when there is none.
+        public static string SavedOn(string tag, string id)
+        {
+            var doc = new System.Xml.XmlDocument();
+            doc.Load(SaveFile("levelsave"));
+            foreach (System.Xml.XmlElement e in doc.GetElementsByTagName(tag))
+                if (e.GetAttribute("ID") == id) return e.GetAttribute("On");
+            return null;
+        }
+
+        // One frame with the pointer at a world point (seen by cam, camMain by default), held or not.
+        public static void Pointer(Vector3 world, bool down, Camera cam = null)
+        {
+            Input.SetPointer((cam ?? GC.Instance.camMain).WorldToScreenPoint(world), down);
+            EngineLoop.Frame();
+        }
+
+        public static Vector3 At(Component c)
+        {
+            return c.GetComponent<Collider2D>().bounds.center;
+        }
+
+        // Drags the inventory object id from its slot in the frame and drops it on a world point.
+        public static void DragIO(string id, Vector3 world)
+        {
+            Pointer(At(Game.Level.Instance.Inv[id]), true, GC.Instance.camUI);
+            Pointer(world, true);
+            Pointer(world, true);
+            Pointer(world, false);
         }
     }
 }

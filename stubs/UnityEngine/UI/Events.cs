@@ -17,6 +17,9 @@ namespace UnityEngine.Events
         internal void Add(Delegate call) { m_Calls.Add(call); }
         internal void Remove(Delegate call) { m_Calls.RemoveAll(d => d.Equals(call)); }
         public void RemoveAllListeners() { m_Calls.Clear(); }
+
+        // As in the engine, a listener whose target object has been destroyed is skipped.
+        internal static bool Live(Delegate d) { Object o = d.Target as Object; return ReferenceEquals(o, null) || o != null; }
     }
 
     [Serializable]
@@ -27,7 +30,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
-            foreach (Delegate d in m_Calls.ToArray()) ((UnityAction)d)();
+            foreach (Delegate d in m_Calls.ToArray()) if (Live(d)) ((UnityAction)d)();
         }
     }
 
@@ -39,7 +42,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
-            foreach (Delegate d in m_Calls.ToArray()) ((UnityAction<T0>)d)(arg0);
+            foreach (Delegate d in m_Calls.ToArray()) if (Live(d)) ((UnityAction<T0>)d)(arg0);
         }
     }
 }

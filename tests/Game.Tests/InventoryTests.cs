@@ -1,0 +1,133 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.Fixture;
+
+namespace Game.Tests
+{
+    // Hidden pieces, objects to find, inventory objects and hints (level 5's cutter).
+    public class InventoryTests
+    {
+        static Level Cutter(int pieces)
+        {
+            return StartLevel(5, ls =>
+            {
+                ls.ObjectToFind("CUTTER", pieces);
+                for (int i = 0; i < pieces; i++) ls.Piece("CUTTER", i, new Vector3(300 - 600 * i, 100));
+            });
+        }
+
+        // J34: a tapped piece hides and flies to its slot; on landing its PieceInv is found and the
+        // save block it raised is released while the object still misses a piece.
+        [Fact]
+        public void J34_FoundPieceFliesToItsSlot()
+        {
+            Boot();
+            Level l = Cutter(2);
+            PieceHidden pch = l.FindPCH("CUTTER", 0);
+            Click(pch.gameObject);
+            Assert.True(pch.found);
+            Assert.False(pch.gameObject.activeSelf);
+            Assert.True(GC.Instance.sfx.isPlaying(SND.SFX_PIECECOLLECTED));
+            Assert.Equal(1, l.saveblockcnt);
+            Assert.NotNull(Object.FindObjectOfType<PieceFlying>());
+            IOToFind iotf = l.InvTF["CUTTER"];
+            Assert.True(Until(() => iotf.PCIs[0].found));
+            Assert.False(iotf.PCIs[0].gameObject.activeSelf);
+            Assert.Equal(1, iotf.numpiecesleft);
+            Assert.False(iotf.found);
+            Assert.Equal(0, l.saveblockcnt);
+            Assert.False(l.Inv.ContainsKey("CUTTER"));
+            NoErrors();
+        }
+
+        // J35: the last piece landing turns the object to find into an inventory object in the
+        // frame, built with its pieces and name tag, which flies to its place in the bar.
+        [Fact]
+        public void J35_LastPieceMakesInventoryObject()
+        {
+            Boot();
+            Level l = Cutter(1);
+            IOToFind iotf = l.InvTF["CUTTER"];
+            Click(l.FindPCH("CUTTER", 0).gameObject);
+            Assert.True(Until(() => l.Inv.ContainsKey("CUTTER")));
+            InvObj io = l.Inv["CUTTER"];
+            Assert.Equal("IO_CUTTER", io.name);
+            Assert.Same(GC.Instance.MF.AIO, io.transform.parent);
+            Assert.Equal("IO/IO_C1L05_CUTTER", io.locNameTag.Term);
+            Assert.Same(io.APCIUL, iotf.PCIs[0].transform.parent);
+            Assert.True(io.transferring);
+            Assert.True(Until(() => !io.transferring && !iotf.gameObject.activeSelf));
+            Assert.Equal(io.targetPos, io.transform.localPosition);
+            Assert.Equal(0, l.saveblockcnt);
+            NoErrors();
+        }
+
+        // J36: dropped on a spot without an action the object goes home with the wrong-use sound;
+        // dropped on its spot (CUTTER on CLOSEDBOX) the action opens the box and uses it up.
+        [Fact]
+        public void J36_InventoryObjectUsedOnSpot()
+        {
+            Boot();
+            Level l = StartLevel(5, ls =>
+            {
+                ls.ObjectToFind("CUTTER", 1).found = true;
+                ls.LocImg("BOXCOVER");
+                ls.LocDet("CLOSEDBOX", new Vector3(300, 0));
+                ls.LocDet("BOX", new Vector3(300, 0)).gameObject.SetActive(false);
+                ls.LocDet("SHELF", new Vector3(-300, 100));
+            });
+            InvObj io = l.Inv["CUTTER"];
+            Vector3 shelf = At(l.FindLD("SHELF"));
+            Pointer(At(io), true, GC.Instance.camUI);
+            Pointer(shelf, true);
+            Assert.Equal("SHELF", l.msovld);
+            Assert.Equal(shelf.x, io.APCI.position.x, 0);    // held under the pointer (both cameras alike)
+            Pointer(shelf, false);
+            Assert.True(GC.Instance.sfx.isPlaying(SND.SFX_WRONGUSE));
+            Assert.True(Until(() => io.APCI.localPosition == CONSTS.APCIORG));
+            Assert.True(l.IsActiveLD("CLOSEDBOX"));
+
+            DragIO("CUTTER", At(l.FindLD("CLOSEDBOX")));
+            Assert.True(GC.Instance.blockUI);
+            Assert.True(Until(() => !GC.Instance.blockUI));
+            Assert.False(l.IsActiveLD("CLOSEDBOX"));
+            Assert.True(l.IsActiveLD("BOX"));
+            Assert.False(l.IsActiveLI("BOXCOVER"));
+            Assert.False(l.IsActiveIO("CUTTER"));
+            Assert.Equal(0, l.saveblockcnt);
+            NoErrors();
+        }
+
+        // J41: the hint button does nothing until the meter is full (60 s); then the hint flies to
+        // the unfound piece and marks it, the meter empties and the hint is counted and saved;
+        // with nothing left to find the button hides.
+        [Fact]
+        public void J41_HintOnlyWithFullMeter()
+        {
+            Boot();
+            Level l = Cutter(1);
+            HintButton hb = GC.Instance.MF.BtnHint;
+            Assert.True(hb.gameObject.activeSelf);
+            Assert.False(hb.goReady.activeSelf);
+            Click(hb.gameObject);
+            Assert.Equal(0, l.phase);
+            Assert.False(GC.Instance.blockUI);
+
+            Assert.True(Until(() => hb.goReady.activeSelf, 61f));
+            Click(hb.gameObject);
+            Assert.True(GC.Instance.blockUI);
+            Assert.True(Until(() => GC.Instance.hintmeter < 0.05f));     // spent as the hint sets off, refilling
+            Assert.True(Until(() => l.phase == 0 && !GC.Instance.blockUI));
+            GameObject mark = GameObject.Find("psHintMark(Clone)");
+            PieceHidden pch = l.FindPCH("CUTTER", 0);
+            Assert.True((mark.transform.position - pch.transform.position).magnitude < 1f);
+            Assert.True(Until(() => !l.dosave));
+            Assert.Contains("<numhintsused>1</numhintsused>", File.ReadAllText(SaveFile("levelsave")));
+
+            Click(pch.gameObject);
+            Assert.False(hb.gameObject.activeSelf);
+            NoErrors();
+        }
+    }
+}
