@@ -98,7 +98,7 @@ namespace GameHost
             {
                 c.orthographic = true;
                 c.orthographicSize = CONSTS.CAMORTSIZEZOOMOUT;
-                c.transform.localPosition = new Vector3(0, 0, -1000f);
+                c.transform.localPosition = new Vector3(0, 0, -10f);     // near the sprites, as code that measures from GC.mposw (z = camera z) needs
                 c.farClipPlane = 3000f;
             }
             gc.camMain.cullingMask = ~(1 << UILAYER);
@@ -217,7 +217,7 @@ namespace GameHost
             At(mf.BtnHint, -720f, 60f, 125f, -40f);
             At(mf.BtnSkipPuzzle, -620f, 110f, 85f, -110f);
             At(mf.AIOTF, -250f, 110f, 85f, -450f);	// objects to find line up leftwards (upwards)
-            At(mf.AIO, 0f, 110f, 85f, -600f);		// inventory objects rightwards (downwards)
+            At(mf.AIO, 100f, 110f, 85f, -600f);		// inventory objects rightwards (downwards)
             At(mf.goMouseHole.transform, -620f, 190f, 85f, -1100f);
             return mf;
         }
@@ -320,6 +320,7 @@ namespace GameHost
             io.APCIUL = Make("APCIUL", io.APCI).transform;
             io.ps = Make<ParticleSystem>("Trail", io.transform);
             io.locNameTag = Make("NameTag", io.transform, false, typeof(TextMeshPro), typeof(Localize)).GetComponent<Localize>();
+            foreach (Transform c in io.GetComponentsInChildren<Transform>(true)) c.gameObject.layer = UILAYER;	// in the frame, taken by the UI camera
             gc.refIO = io;
 
             PieceFlying pcf = Prefab<PieceFlying>("PieceFlying", typeof(PieceFlying));

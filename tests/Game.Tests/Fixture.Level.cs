@@ -342,6 +342,24 @@ namespace Game.Tests
             return c.GetComponent<Collider2D>().bounds.center;
         }
 
+        // One frame with fingers 0, 1, ... at these screen points.
+        public static void Touches(params Vector2[] at)
+        {
+            var t = new Touch[at.Length];
+            for (int i = 0; i < at.Length; i++) t[i] = new Touch { fingerId = i, position = at[i], phase = TouchPhase.Began };
+            Input.SetTouches(t);
+            Frames(1);
+        }
+
+        // Two fingers around mid, from and to apart on either side, then lifted; the zoom runs.
+        public static void Pinch(Vector2 mid, float from, float to)
+        {
+            Touches(mid - new Vector2(from, 0), mid + new Vector2(from, 0));
+            Touches(mid - new Vector2(to, 0), mid + new Vector2(to, 0));
+            Input.ClearTouches();
+            Seconds(0.5f);
+        }
+
         // Drags the inventory object id from its slot in the frame and drops it on a world point.
         public static void DragIO(string id, Vector3 world)
         {

@@ -6,6 +6,9 @@
 using System;
 using UnityEngine;
 using TMPro;
+using I2.Loc;
+using FluffyUnderware.Curvy;
+using FluffyUnderware.Curvy.Controllers;
 using Xunit;
 
 namespace Game.Tests
@@ -475,6 +478,281 @@ namespace Game.Tests
                 img.AddComponent<Rotator>();
             }
             mg.psMarkWoman = Go<ParticleSystem>("PSMark", z.transform);
+            return mg;
+        }
+
+        // ---- L24 flies: the five caught-fly images, the fly net in the inventory, two paths and
+        // the fly (its tap and path end wired by the scene to FlyCaught and PathCompleted) ----
+        public static MG_L24_FLIES Flies(LevelScene ls)
+        {
+            for (int i = 1; i <= 5; i++)
+            {
+                LocImg fly = ls.LImg("FLY" + i.ToString("d2"), false);
+                fly.gameObject.AddComponent<Mover>();
+                fly.gameObject.AddComponent<Scaler>();
+            }
+            ls.Own("FLYNET");
+            var mg = ls.MiniGame<MG_L24_FLIES>("FLIES");
+            mg.sPaths = new CurvySpline[2];
+            for (int p = 0; p < 2; p++)
+            {
+                mg.sPaths[p] = Go<CurvySpline>("Path" + p, ls.root.transform);
+                for (int c = 0; c < 3; c++)
+                    Go<CurvySplineSegment>("CP" + c, mg.sPaths[p].transform).transform.localPosition = new Vector3(-600 + 600 * c, 200 - 200 * p);
+            }
+            GameObject go = SpriteGo("Fly", ls.root.transform, true);
+            mg.atorFly = go.AddComponent<Animator>();
+            go.AddComponent<AudioSource>().playOnAwake = false;
+            SplineController fc = go.AddComponent<SplineController>();
+            fc.Speed = 300f;
+            fc.OnEndReached.AddListener(mg.PathCompleted);
+            go.AddComponent<Clickable>().Click.AddListener(mg.FlyCaught);
+            return mg;
+        }
+
+        // ---- L26 blocks: the BLOCKS close-up and ten blocks whose press and release the scene
+        // wires to OMDown and OMUp, each with a collider over its shape ----
+        public static MG_L26_BLOCKS Blocks(LevelScene ls)
+        {
+            Zoom z = ls.Zoom("BLOCKS", null);
+            var mg = ls.MiniGame<MG_L26_BLOCKS>("BLOCKS");
+            mg.ABLOCKS = Go("ABLOCKS", z.transform).transform;
+            mg.ABLOCKS.localPosition = new Vector3(-1000, 400);      // the board on the screen
+            int[,] shape = { { 2, 1 }, { 1, 2 }, { 3, 1 }, { 1, 3 }, { 3, 1 }, { 2, 1 }, { 1, 3 }, { 1, 2 }, { 2, 1 }, { 2, 1 } };
+            mg.goBlocks = new GameObject[10];
+            for (int b = 0; b < 10; b++)
+            {
+                int bb = b;
+                GameObject go = mg.goBlocks[b] = SpriteGo("Block" + b, mg.ABLOCKS, true);
+                BoxCollider2D c = go.GetComponent<BoxCollider2D>();
+                c.size = new Vector2(shape[b, 0] * 100 - 10, shape[b, 1] * 100 - 10);
+                c.offset = new Vector2(shape[b, 0] * 50, -shape[b, 1] * 50);
+                Clickable cl = go.AddComponent<Clickable>();
+                cl.OMDown.AddListener(() => mg.OMDown(bb));
+                cl.OMUp.AddListener(mg.OMUp);
+            }
+            return mg;
+        }
+
+        // A speech bubble: its sliced background, text, faders and tails.
+        static SpeechBubble MgBubble(string name, Transform parent)
+        {
+            SpeechBubble sb = Go<SpeechBubble>(name, parent);
+            sb.dssBG = Go<DKSlicedSprite>("BG", sb.transform);
+            sb.dssBG.texture = new Texture2D(64, 64);
+            sb.dssBG.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Sprites/Default"));
+            sb.tmptText = Go("Text", sb.transform, typeof(TextMeshPro), typeof(Localize)).GetComponent<TextMeshPro>();
+            sb.fader = sb.gameObject.AddComponent<Fader>();
+            sb.goTailSpeech = SpriteGo("TailSpeech", sb.transform);
+            sb.faderTailSpeech = sb.goTailSpeech.AddComponent<Fader>();
+            sb.goTailThought = SpriteGo("TailThought", sb.transform);
+            sb.faderTailThought = sb.goTailThought.AddComponent<Fader>();
+            return sb;
+        }
+
+        // ---- L43/L45 balloon: the map (with the goal circle), the balloon and its shadow, the
+        // wheel the scene wires to WheelPressed, the arrow, the landing place, the goal marker
+        // and the dust-storm bubble ----
+        public static MG_L43_BALLOON Balloon(LevelScene ls, Vector3 goal)
+        {
+            var mg = ls.MiniGame<MG_L43_BALLOON>("BALLOON");
+            Transform t = mg.transform;
+            mg.AMAP = Go("AMAP", t).transform;
+            mg.ABALLOON = Go("ABALLOON", t, typeof(Mover), typeof(Scaler)).transform;
+            mg.ASHADOW = Go("ASHADOW", t, typeof(Scaler)).transform;
+            mg.AARROW = Go("AARROW", t).transform;
+            mg.ALANDING = Go("ALANDING", t).transform;
+            GameObject wheel = SpriteGo("AWHEEL", t, true);
+            wheel.GetComponent<BoxCollider2D>().size = new Vector2(300, 300);
+            wheel.transform.localPosition = new Vector3(-500, -300);
+            wheel.AddComponent<Clickable>().OMDown.AddListener(mg.WheelPressed);
+            mg.AWHEEL = wheel.transform;
+            mg.cc2dGoal = Go<CircleCollider2D>("Goal", mg.AMAP);
+            mg.cc2dGoal.transform.localPosition = goal;
+            mg.cc2dGoal.radius = 150f;
+            mg.srMarker = SpriteGo("Marker", t).GetComponent<SpriteRenderer>();
+            mg.srMarker.enabled = false;
+            mg.sbDustStorm = MgBubble("DustStorm", t);
+            return mg;
+        }
+
+        // ---- L48 masonry: the WINDOW close-up (opened by ZWINDOW) with the wall, five piles of
+        // three bricks (2 to 6 units wide) and the mortar between rows; the window covers of the
+        // four rows, the door mask (off: the level completes) and the three brick bags ----
+        public static MG_L48_MASONRY Masonry(LevelScene ls)
+        {
+            Zoom z = ls.Zoom("WINDOW", ls.LocDet("ZWINDOW", new Vector3(300, -300)));
+            for (int r = 0; r < 4; r++) ls.LImg("WINDOWCOVER_" + r);
+            ls.LImg("DOORMASK", false);
+            for (int i = 0; i < 3; i++) ls.Own("BRICKS" + i);
+            var mg = ls.MiniGame<MG_L48_MASONRY>("MASONRY");
+            mg.AMGL48 = z.transform;
+            mg.AWALL = Go("AWALL", z.transform).transform;
+            mg.ABRICKPILE = new Transform[5];
+            for (int p = 0; p < 5; p++)
+            {
+                mg.ABRICKPILE[p] = Go("Pile" + p, z.transform).transform;
+                mg.ABRICKPILE[p].localPosition = new Vector3(100 * p, -400);
+                for (int b = 0; b < 3; b++) SpriteGo("Brick" + b, mg.ABRICKPILE[p]).AddComponent<Mover>().transform.localPosition = new Vector3(0, 20 * b);
+            }
+            mg.fMortars = MgMany<Fader>("Mortar", 3, z.transform);
+            return mg;
+        }
+
+        static BoxCollider2D MgBox(string name, Transform parent, Vector3 pos, Vector2 size, bool trigger = false)
+        {
+            BoxCollider2D c = SpriteGo(name, parent).AddComponent<BoxCollider2D>();
+            c.size = size;
+            c.isTrigger = trigger;
+            c.transform.localPosition = pos;
+            return c;
+        }
+
+        // ---- L50 cave, seen from the side: a floor (layer Floors), Morty with his body, torch
+        // and light, the key (and its hidden piece KEY in the level), the lock before the locked
+        // door, the exit, a switch on the way that opens door 0, three doors high up, three boxes
+        // beyond the exit, the camera and the arrows ----
+        public static MG_L50_CAVE Cave(LevelScene ls)
+        {
+            ls.ObjectToFind("KEY", 1);
+            ls.Piece("KEY", 0, new Vector3(-450, 60)).c2d.enabled = false;
+            var mg = ls.MiniGame<MG_L50_CAVE>("CAVE");
+            Transform t = mg.transform;
+            MgBox("Floor", t, new Vector3(0, -50), new Vector2(1600, 100)).gameObject.layer = LayerMask.NameToLayer("Floors");
+            mg.goKey = MgBox("Key", t, new Vector3(-450, 60), new Vector2(40, 100), true).gameObject;
+            MgBox("Lock", t, new Vector3(100, 60), new Vector2(40, 200), true);
+            mg.goLockedDoor = MgBox("LockedDoor", t, new Vector3(150, 150), new Vector2(40, 300)).gameObject;
+            MgBox("Exit", t, new Vector3(400, 60), new Vector2(40, 200), true);
+            GameObject morty = Go("Morty", t, typeof(Rigidbody2D), typeof(Animator));
+            morty.transform.localPosition = new Vector3(-600, 1);
+            mg.Morty = morty.AddComponent<MG_L50_Morty>();
+            mg.Morty.rb = morty.GetComponent<Rigidbody2D>();
+            BoxCollider2D body = morty.AddComponent<BoxCollider2D>();
+            body.size = new Vector2(60, 120);
+            body.offset = new Vector2(0, 60);
+            mg.Morty.c2dCapsule = body;
+            mg.Morty.ator = morty.GetComponent<Animator>();
+            mg.Morty.srTorch = SpriteGo("Torch", morty.transform).GetComponent<SpriteRenderer>();
+            mg.Morty.fLockedDoor = mg.goLockedDoor.AddComponent<Fader>();
+            mg.Morty.ATorchLight = Go("ATorchLight", morty.transform).transform;
+            mg.Morty.TorchLight = Go<Light>("TorchLight", mg.Morty.ATorchLight);
+            Transform doors = Go("Doors", t).transform;
+            doors.localPosition = new Vector3(0, 800);
+            mg.Doors = new MG_L50_Door[3];
+            for (int d = 0; d < 3; d++)
+            {
+                GameObject door = MgBox("Door" + d, doors, new Vector3(-150 + 300 * d, 0), new Vector2(40, 200)).gameObject;
+                mg.Doors[d] = door.AddComponent<MG_L50_Door>();
+                mg.Doors[d].mover = door.AddComponent<Mover>();
+            }
+            MgBox("Switch0", t, new Vector3(-250, 5), new Vector2(60, 10), true).gameObject.AddComponent<MG_L50_Switch>().Door = mg.Doors[0];
+            mg.rbBoxes = new Rigidbody2D[3];
+            for (int b = 0; b < 3; b++)
+                mg.rbBoxes[b] = MgBox("Box" + b, t, new Vector3(500 + 70 * b, 31), new Vector2(60, 60)).gameObject.AddComponent<Rigidbody2D>();
+            mg.Lifts = new MG_L50_Lift[0];
+            mg.mgcam = Go<Camera>("MGCam", t);
+            mg.mgcam.cullingMask = 0;
+            mg.mgcam.transform.localPosition = new Vector3(0, 0, -500);
+            mg.srArrowLeft = SpriteGo("ArrowLeft", t).GetComponent<SpriteRenderer>();
+            mg.srArrowRight = SpriteGo("ArrowRight", t).GetComponent<SpriteRenderer>();
+            mg.spArrowLeft = new[] { MgSprite("L0"), MgSprite("L1") };
+            mg.spArrowRight = new[] { MgSprite("R0"), MgSprite("R1") };
+            return mg;
+        }
+
+        // ---- L60 dolly: the ramp and nails done, two tables still in the van (TABLE1, TABLE2),
+        // the VAN, RAMPPLACE and TABLE details (the scene wires a press on TABLE to MouseDown),
+        // the dolly cart in the inventory and its image ----
+        public static MG_L60_DOLLY Dolly(LevelScene ls)
+        {
+            ls.ALD.localPosition = ls.ALI.localPosition = new Vector3(0, 300);    // the table above the frame's bar
+            ls.LImg("RAMP0");
+            ls.LImg("NAIL_0");
+            ls.LImg("TABLE0", false);
+            for (int i = 1; i <= 2; i++) ls.LImg("TABLE" + i).gameObject.AddComponent<Mover>().transform.localPosition = new Vector3(300, 0);
+            ls.LocDet("VAN", new Vector3(300, 0));
+            ls.LocDet("RAMPPLACE", new Vector3(-300, -300)).gameObject.SetActive(false);
+            LocDet table = ls.LocDet("TABLE", new Vector3(0, -500));
+            table.gameObject.SetActive(false);
+            ls.Own("DOLLYCART");
+            var mg = ls.MiniGame<MG_L60_DOLLY>("DOLLY");
+            mg.liDolly = ls.LImg("DOLLYCART", false);
+            table.gameObject.AddComponent<Clickable>().OMDown.AddListener(mg.MouseDown);
+            return mg;
+        }
+
+        // A test maze for level 13 (Resources gamedata/Maze, game.md 5.1: 252 x 252 bits, rows
+        // stored bottom to top, least significant bit first), written in a temp Resources folder
+        // that becomes Resources.root: a street from the start (131, 102) north to a junction at
+        // (131, 90), a square loop west of it that leads back to the junction, and a street east
+        // to (214, 90) that turns south to the goal (214, 194).
+        public static void MgMaze()
+        {
+            var bits = new System.Collections.BitArray(252 * 252);
+            void Street(int x0, int y0, int x1, int y1)
+            {
+                for (int x = Math.Min(x0, x1); x <= Math.Max(x0, x1); x++)
+                    for (int y = Math.Min(y0, y1); y <= Math.Max(y0, y1); y++) bits[(251 - y) * 252 + x] = true;
+            }
+            Street(131, 85, 131, 102);
+            Street(125, 85, 131, 85);
+            Street(125, 85, 125, 90);
+            Street(125, 90, 214, 90);
+            Street(214, 90, 214, 194);
+            var bytes = new byte[7938];
+            bits.CopyTo(bytes, 0);
+            string root = System.IO.Path.Combine(DataDir, "Resources");
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "gamedata"));
+            System.IO.File.WriteAllBytes(System.IO.Path.Combine(root, "gamedata", "Maze.bytes"), bytes);
+            Resources.root = root;
+        }
+
+        // ---- L13 GPS: the TAXI detail where the assembled GPS goes, the background's second
+        // image LBG1, the GPS close-up, and the maze map (in a turning parent) with the taxi's
+        // direction arrows, the goal marker and five goal images ----
+        public static MG_L13_GPS Gps(LevelScene ls)
+        {
+            ls.LocDet("TAXI", new Vector3(300, -300));
+            ls.Own("GPS");
+            SpriteGo("LBG1", ls.ALBG).GetComponent<SpriteRenderer>().enabled = false;
+            if (ls.AMICE == null) ls.AMICE = Go("AMICE", ls.root.transform).transform;
+            ls.level.AMICE = ls.AMICE.gameObject;
+            Zoom z = ls.Zoom("GPS", null);
+            var mg = ls.MiniGame<MG_L13_GPS>("GPS");
+            GameObject turn = Go("MazeParent", z.transform);
+            mg.rMaze = turn.AddComponent<Rotator>();
+            mg.goMaze = SpriteGo("Maze", turn.transform);
+            mg.goMaze.AddComponent<Mover>();
+            mg.goAMarker = Go("AMarker", z.transform);
+            mg.srMarker = SpriteGo("Marker", mg.goAMarker.transform).GetComponent<SpriteRenderer>();
+            mg.srMarker.enabled = false;
+            mg.srLeft = SpriteGo("Left", z.transform).GetComponent<SpriteRenderer>();
+            mg.srForward = SpriteGo("Forward", z.transform).GetComponent<SpriteRenderer>();
+            mg.srRight = SpriteGo("Right", z.transform).GetComponent<SpriteRenderer>();
+            mg.goGoal = MgGos("Goal", 5, mg.goMaze.transform);
+            return mg;
+        }
+
+        // ---- L37 paper: in the PAPER close-up the paper (its 32 tile meshes built by the game),
+        // the fold axis, the undo button, the mini-game camera, and the four axis-button
+        // templates the game clones (kept under an inactive holder, as prefabs) ----
+        public static MG_L37_PAPER Paper(LevelScene ls)
+        {
+            Zoom z = ls.Zoom("PAPER", null);
+            var mg = ls.MiniGame<MG_L37_PAPER>("PAPER");
+            mg.mgcam = Go<Camera>("MGCam", z.transform);
+            mg.mgcam.cullingMask = 0;
+            mg.APAPER = Go("APAPER", z.transform).transform;
+            mg.APAPER.localPosition = new Vector3(-531, 300);       // the paper and its axes on the screen
+            mg.FoldAxis = Go("FoldAxis", z.transform).transform;
+            mg.goBtnUndo = SpriteGo("BtnUndo", z.transform);
+            mg.matBack = new Material(Shader.Find("Sprites/Default"));
+            mg.matFront = new Material(Shader.Find("Sprites/Default"));
+            Transform refs = Go("Refs", z.transform).transform;
+            refs.gameObject.SetActive(false);
+            Clickable Ref(string n) { return SpriteGo(n, refs, true).AddComponent<Clickable>(); }
+            mg.refAxisButtonH0 = Ref("AxisH0"); mg.refAxisButtonH1 = Ref("AxisH1");
+            mg.refAxisButtonV0 = Ref("AxisV0"); mg.refAxisButtonV1 = Ref("AxisV1");
             return mg;
         }
     }

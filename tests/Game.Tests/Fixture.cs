@@ -33,6 +33,7 @@ namespace Game.Tests
         // Starts the game again on the same saves, as a player reopening the app.
         public static GC Restart()
         {
+            NoErrors();
             return Boot(DataDir);
         }
 

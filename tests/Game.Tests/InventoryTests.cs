@@ -41,6 +41,29 @@ namespace Game.Tests
             NoErrors();
         }
 
+        // J34: a press on a piece that ends after the view was dragged with it (panning while
+        // zoomed in) does not take it; a tap does.
+        [Fact]
+        public void J34_PieceUnderADraggedViewIsNotTaken()
+        {
+            Boot();
+            Level l = Cutter(1);
+            PieceHidden pch = l.FindPCH("CUTTER", 0);
+            Camera cam = GC.Instance.camMain;
+            Pinch(cam.WorldToScreenPoint(pch.transform.position), 100, 300);
+            Assert.True(l.zoomedin);
+            Vector3 org = cam.transform.position;
+            Vector2 p = cam.WorldToScreenPoint(At(pch));
+            for (int i = 0; i <= 4; i++) Touches(p + new Vector2(30 * i, 0));
+            Input.SetTouches(new Touch { position = p + new Vector2(120, 0), phase = TouchPhase.Ended });
+            Frames(2);
+            Assert.True((cam.transform.position - org).magnitude > 10f);
+            Assert.True(pch.gameObject.activeSelf && !pch.found);
+            Click(pch.gameObject);
+            Assert.True(pch.found);
+            NoErrors();
+        }
+
         // J35: the last piece landing turns the object to find into an inventory object in the
         // frame, built with its pieces and name tag, which flies to its place in the bar.
         [Fact]
@@ -63,8 +86,10 @@ namespace Game.Tests
             NoErrors();
         }
 
-        // J36: dropped on a spot without an action the object goes home with the wrong-use sound;
-        // dropped on its spot (CUTTER on CLOSEDBOX) the action opens the box and uses it up.
+        // J36: dragged, the object follows the pointer and names the spot under it; dropped on a
+        // spot without an action it goes home with the wrong-use sound; dropped on its spot
+        // (CUTTER on CLOSEDBOX) while zoomed in, the view zooms out, then the action opens the
+        // box and uses the cutter up.
         [Fact]
         public void J36_InventoryObjectUsedOnSpot()
         {
@@ -88,14 +113,37 @@ namespace Game.Tests
             Assert.True(Until(() => io.APCI.localPosition == CONSTS.APCIORG));
             Assert.True(l.IsActiveLD("CLOSEDBOX"));
 
-            DragIO("CUTTER", At(l.FindLD("CLOSEDBOX")));
-            Assert.True(GC.Instance.blockUI);
+            Vector3 box = At(l.FindLD("CLOSEDBOX"));
+            Pinch(GC.Instance.camMain.WorldToScreenPoint(box), 100, 300);     // used zoomed in:
+            DragIO("CUTTER", box);
+            Assert.False(GC.Instance.blockUI);
+            Assert.True(Until(() => l.zoomedout && GC.Instance.blockUI));   // the action after zooming out
             Assert.True(Until(() => !GC.Instance.blockUI));
             Assert.False(l.IsActiveLD("CLOSEDBOX"));
             Assert.True(l.IsActiveLD("BOX"));
             Assert.False(l.IsActiveLI("BOXCOVER"));
             Assert.False(l.IsActiveIO("CUTTER"));
             Assert.Equal(0, l.saveblockcnt);
+            NoErrors();
+        }
+
+        // J41: with the only piece left in a closed close-up, the hint marks the spot that opens it.
+        [Fact]
+        public void J41_HintShowsTheSpotOfACloseUpWithAPiece()
+        {
+            Boot();
+            Level l = StartLevel(6, ls =>
+            {
+                Zoom z = ls.Zoom("DRAWER", ls.LocDet("DRAWER", new Vector3(300, 0)));
+                ls.ObjectToFind("ROPE", 1);
+                ls.Piece("ROPE", 0, new Vector3(500, -100), z.APCH.transform);
+            });
+            Assert.True(GC.Instance.MF.BtnHint.gameObject.activeSelf);
+            Assert.True(Until(() => GC.Instance.hintmeter >= 1f, 61f));
+            Click(GC.Instance.MF.BtnHint.gameObject);
+            Assert.True(Until(() => l.phase == 0 && !GC.Instance.blockUI));
+            GameObject mark = GameObject.Find("psHintMark(Clone)");
+            Assert.True((mark.transform.position - l.FindLD("DRAWER").Twinkle.transform.position).magnitude < 1f);
             NoErrors();
         }
 

@@ -137,22 +137,6 @@ namespace Game.Tests
             NoErrors();
         }
 
-        static void Touches(params Vector2[] at)
-        {
-            var t = new Touch[at.Length];
-            for (int i = 0; i < at.Length; i++) t[i] = new Touch { fingerId = i, position = at[i], phase = TouchPhase.Began };
-            Input.SetTouches(t);
-            Frames(1);
-        }
-
-        static void Pinch(Vector2 mid, float from, float to)
-        {
-            Touches(mid - new Vector2(from, 0), mid + new Vector2(from, 0));
-            Touches(mid - new Vector2(to, 0), mid + new Vector2(to, 0));
-            Input.ClearTouches();
-            Seconds(0.5f);
-        }
-
         // J40: spreading two fingers zooms in to 288 around their middle, kept inside the
         // background; one finger pans while zoomed in, up to the background's edge; pinching
         // zooms out to 576 and the whole view.
@@ -178,6 +162,20 @@ namespace Game.Tests
             Assert.Equal(CONSTS.CAMORTSIZEZOOMOUT, cam.orthographicSize);
             Assert.Equal(0f, cam.transform.position.x, 1);
             Assert.Equal(0f, cam.transform.position.y, 1);
+            NoErrors();
+        }
+
+        // J40: no zooming while a close-up is open.
+        [Fact]
+        public void J40_NoZoomWhileACloseUpIsOpen()
+        {
+            Boot();
+            Level l = StartLevel(6, ls => ls.Zoom("DRAWER", ls.LocDet("DRAWER", new Vector3(300, 0))));
+            Click(l.FindLD("DRAWER").gameObject);
+            Seconds(0.4f);
+            Pinch(GC.Instance.camMain.WorldToScreenPoint(new Vector3(-300, 300)), 100, 300);
+            Assert.True(l.zoomedout);
+            Assert.Equal(CONSTS.CAMORTSIZEZOOMOUT, GC.Instance.camMain.orthographicSize);
             NoErrors();
         }
 
@@ -207,6 +205,7 @@ namespace Game.Tests
             Assert.False(sp.gameObject.activeSelf);
             Assert.Equal("817340", mg.tmptDisplay.text);
             Assert.True(Until(() => SceneName == "LevelOutro02"));
+            NoErrors();
             GC gc = Restart();
             Assert.Equal(2, gc.lastcompletedlevel);
             Assert.Equal(-1, gc.lastsolvedwithouthint);
@@ -273,6 +272,33 @@ namespace Game.Tests
             NoErrors();
         }
 
+        // J45: the frame's menu button opens the in-level main menu, not while the UI is blocked
+        // (here by the CUTTER's action); closing the menu gives the level back.
+        [Fact]
+        public void J45_MenuOpensOverTheLevel()
+        {
+            Boot();
+            Level l = StartLevel(5, ls =>
+            {
+                ls.ObjectToFind("CUTTER", 1).found = true;
+                ls.LocImg("BOXCOVER");
+                ls.LocDet("CLOSEDBOX", new Vector3(300, 0));
+                ls.LocDet("BOX", new Vector3(300, 0)).gameObject.SetActive(false);
+            });
+            CvsManager_MainMenu mm = GC.Instance.cvsmgrMainMenu;
+            DragIO("CUTTER", At(l.FindLD("CLOSEDBOX")));
+            Click(GC.Instance.MF.BtnMenu.gameObject);
+            Assert.False(mm.pnlMain.gameObject.activeSelf);
+            Assert.True(Until(() => !GC.Instance.blockUI));
+            Click(GC.Instance.MF.BtnMenu.gameObject);
+            Assert.True(mm.pnlMain.gameObject.activeSelf && mm.btnGoToMap.gameObject.activeSelf);
+            Assert.True(GC.Instance.blockUI);
+            Click(mm.btnClose.gameObject);
+            Assert.True(Until(() => !GC.Instance.blockUI && !mm.pnlMain.gameObject.activeSelf));
+            Assert.Equal(0, l.phase);
+            NoErrors();
+        }
+
         // J46: the menu's go-to-map leaves the level for the Map; its saved state stays for
         // Continue, also after reopening the game.
         [Fact]
@@ -286,6 +312,7 @@ namespace Game.Tests
             Assert.True(GC.Instance.blockUI);
             Assert.True(Until(() => SceneName == "Map"));
             Assert.True(GC.Instance.CheckLevelState());
+            NoErrors();
             GC gc = Restart();
             Assert.True(gc.CheckLevelState());
             Assert.Equal(5, gc.lastplayedlevel);
@@ -326,6 +353,7 @@ namespace Game.Tests
             Assert.True(Until(() => l.IsActiveIO("WRENCH") && l.saveblockcnt == 0 && !l.dosave));
             Assert.True(File.Exists(SaveFile("levelsave")));
 
+            NoErrors();
             Restart();
             l = StartLevel(5, Tools);
             Assert.False(l.IsActiveLD("BOX"));
@@ -342,6 +370,22 @@ namespace Game.Tests
             NoErrors();
         }
 
+        // J47: the saved state of another level is not applied to this one, which then saves its own.
+        [Fact]
+        public void J47_StateOfAnotherLevelIsIgnored()
+        {
+            Boot();
+            CutterPieceFound();
+            NoErrors();
+            Restart();
+            Level l = StartLevel(6, Cutter);
+            Assert.True(l.FindPCH("CUTTER", 0).gameObject.activeSelf);
+            Assert.False(l.InvTF["CUTTER"].PCIs[0].found);
+            Assert.True(Until(() => !l.dosave));
+            Assert.True(GC.Instance.CheckLevelState());
+            NoErrors();
+        }
+
         // J48: Continue on the start screen goes through the level's intro straight into the
         // level as it was left.
         [Fact]
@@ -349,6 +393,7 @@ namespace Game.Tests
         {
             Boot();
             CutterPieceFound();
+            NoErrors();
             Restart();
             LevelScene(5, Cutter);
             StoryScene("LevelIntro05", new string[0]);

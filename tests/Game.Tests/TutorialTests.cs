@@ -73,6 +73,28 @@ namespace Game.Tests
                 Assert.True(TC.IsStageDone(s), s.ToString());
         }
 
+        // J50: in the tutorial level a full hint does nothing until the first piece is found;
+        // then it works and hides the hint button's stage.
+        [Fact]
+        public void J50_HintWaitsForTheFirstPiece()
+        {
+            GC gc = Boot();
+            Level l = StartLevel(0, Tutorial);
+            Assert.True(Until(() => Showing(TS.TS_IOTF), 3f));
+            TapScreen();
+            Assert.True(Until(() => gc.hintmeter >= 1f && !gc.blockUI, 61f));
+            Click(gc.MF.BtnHint.gameObject);
+            Assert.False(gc.blockUI);
+            Assert.True(gc.hintmeter >= 1f);
+            Click(l.FindPCH("KEY", 0).gameObject);
+            Assert.True(Until(() => Showing(TS.TS_HINTBUTTON)));
+            Click(gc.MF.BtnHint.gameObject);
+            Assert.True(gc.blockUI);
+            Assert.False(TC.goMsg.activeSelf);
+            Assert.True(Until(() => gc.hintmeter < 0.05f));
+            NoErrors();
+        }
+
         // J51: each widget's stage shows where the widget first appears and closes with its first
         // use: the tapper and the swiper (level 1), the skip button on the keypad (level 2; it
         // closes with the close-up), the roller (level 4); done, a stage does not show again.
@@ -99,6 +121,7 @@ namespace Game.Tests
             Assert.True(TC.IsStageDone(TS.TS_SWIPER));
             Pointer(at, false);
 
+            NoErrors();
             Restart();
             l = StartLevel(2, ls =>
             {
@@ -112,6 +135,7 @@ namespace Game.Tests
             Tap(At(l.Zooms["KEYPAD"]), GC.Instance.camMain);
             Assert.True(Until(() => TC.IsStageDone(TS.TS_SKIPPUZZLE) && !TC.goMsg.activeSelf));
 
+            NoErrors();
             Restart();
             Roller r = null;
             l = StartLevel(4, ls => r = ls.Manhole());
@@ -126,6 +150,7 @@ namespace Game.Tests
             Assert.False(TC.goMsg.activeSelf);
             Pointer(c, false);
 
+            NoErrors();
             Restart();
             l = StartLevel(1, ls => ls.Pedestal());
             DragIO("CLEANER", At(l.FindLD("PEDESTALDIRTY")));
