@@ -107,13 +107,7 @@ namespace Game.Tests
         // A location animation LA_<id> (in AANIM) whose Default state ends after len seconds.
         public LocAnim LocAnim(string id, Transform parent = null, float len = 0.5f)
         {
-            GameObject go = Fixture.SpriteGo("LA_" + id, parent ?? AANIM);
-            LocAnim la = go.AddComponent<LocAnim>();
-            la.sr = go.GetComponent<SpriteRenderer>();
-            la.fader = go.AddComponent<Fader>();
-            la.ator = go.AddComponent<Animator>();
-            la.ator.runtimeAnimatorController = new RuntimeAnimatorController().AddState("Stopped").AddState("Default", len, "Stopped");
-            return la;
+            return Fixture.LocAnim(parent ?? AANIM, id, len);
         }
 
         // A mouse in AMICE (found by name): its collider and Clickable, the image that peeks in.
