@@ -166,6 +166,28 @@ namespace Game.Tests
             Assert.Equal(61, Restart().highestenabledlevel);
         }
 
+        // J117: the unlock of level 6 offers chapter 2 by itself (after 1 s) while it is locked:
+        // the store declines, the chapter stays locked and the map takes input again; the unlock
+        // of level 5 asks for a rating instead.
+        [Fact]
+        public void J117_UnlockOffersChapterOrAsksForRating()
+        {
+            MapScene m = EnterMap(gc => { gc.highestenabledlevel = gc.lastcompletedlevel = gc.lastplayedlevel = 5; }, false);
+            Assert.True(Until(() => GC.Instance.highestenabledlevel == 6 && m.map.phase == 5));
+            Assert.True(GC.Instance.blockUI);
+            MapWaitsForInput(m);
+            Assert.False(GC.Instance.ChaptersUnlocked[2]);
+            Assert.True(m.tokens[11].srLock.enabled);
+            Assert.Empty(Application.openedURLs);
+            NoErrors();
+
+            m = EnterMap(gc => { gc.highestenabledlevel = gc.lastcompletedlevel = gc.lastplayedlevel = 4; TutorialController.Instance.stagedone[(int)TutorialController.TUTSTAGE.TS_1stCLEVEL] = true; }, false);
+            MapWaitsForInput(m);
+            Assert.Equal(5, GC.Instance.highestenabledlevel);
+            Assert.Equal(GC.Instance.ratingURL, Assert.Single(Application.openedURLs));
+            NoErrors();
+        }
+
         // J25: a held pointer drags the map; a press that pans more than a few pixels is no click.
         [Fact]
         public void J25_DraggingScrollsMapAndCancelsTokenClick()
