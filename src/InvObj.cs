@@ -66,8 +66,7 @@ public class InvObj : MonoBehaviour
             Level.Instance.RecalcPositionsIO();
             mover.MoveTo(targetPos, (targetPos - transform.localPosition).magnitude / CONSTS.IOTRANSFERSPEED, Mover.MoveMode.MM_SMOOTHSTEP);
             faderBG.FadeIn(CONSTS.IOFADEDUR);
-            foreach (PieceInv pci in PCIs)
-                pci.fader.FadeIn(CONSTS.IOFADEDUR);
+            FadeInPCIs(CONSTS.IOFADEDUR);
             ps.Play();
             phase++;
         }

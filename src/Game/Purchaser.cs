@@ -17,14 +17,9 @@ namespace Game
         private IExtensionProvider extensions;
         private bool paywallopen = false;
 
-        // Starts the store; called again (e.g. after a reset) it re-derives the bought chapters.
+        // Starts the store; its record of bought products unlocks their chapters (OnInitialized).
         public void Init()
         {
-            if (controller != null)
-            {
-                UnlockOwned();
-                return;
-            }
             ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
             foreach (string id in PRODUCTS)
                 builder.AddProduct(id, ProductType.NonConsumable);
