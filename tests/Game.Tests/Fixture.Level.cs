@@ -99,6 +99,16 @@ namespace Game.Tests
             return z;
         }
 
+        // Level 5's closed box (CLOSEDBOX, its cover and the opened BOX detail) with the CUTTER
+        // already in the inventory: the objects of Action_C1_L05_CUTTER_CLOSEDBOX.
+        public void CutterAndClosedBox()
+        {
+            ObjectToFind("CUTTER", 1).found = true;
+            LocImg("BOXCOVER");
+            LocDet("CLOSEDBOX", new Vector3(300, 0));
+            LocDet("BOX", new Vector3(300, 0)).gameObject.SetActive(false);
+        }
+
         public T MiniGame<T>(string id) where T : MiniGame
         {
             return Fixture.Go("Prefab_" + id, AMG).AddComponent<T>();

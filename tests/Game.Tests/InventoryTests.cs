@@ -96,10 +96,7 @@ namespace Game.Tests
             Boot();
             Level l = StartLevel(5, ls =>
             {
-                ls.ObjectToFind("CUTTER", 1).found = true;
-                ls.LocImg("BOXCOVER");
-                ls.LocDet("CLOSEDBOX", new Vector3(300, 0));
-                ls.LocDet("BOX", new Vector3(300, 0)).gameObject.SetActive(false);
+                ls.CutterAndClosedBox();
                 ls.LocDet("SHELF", new Vector3(-300, 100));
             });
             InvObj io = l.Inv["CUTTER"];

@@ -278,13 +278,7 @@ namespace Game.Tests
         public void J45_MenuOpensOverTheLevel()
         {
             Boot();
-            Level l = StartLevel(5, ls =>
-            {
-                ls.ObjectToFind("CUTTER", 1).found = true;
-                ls.LocImg("BOXCOVER");
-                ls.LocDet("CLOSEDBOX", new Vector3(300, 0));
-                ls.LocDet("BOX", new Vector3(300, 0)).gameObject.SetActive(false);
-            });
+            Level l = StartLevel(5, ls => ls.CutterAndClosedBox());
             CvsManager_MainMenu mm = GC.Instance.cvsmgrMainMenu;
             DragIO("CUTTER", At(l.FindLD("CLOSEDBOX")));
             Click(GC.Instance.MF.BtnMenu.gameObject);
