@@ -96,7 +96,7 @@ public class CLO : MonoBehaviour
                 new Vector3(-srImage.sprite.bounds.extents.x, srImage.sprite.bounds.extents.y);
         float hextra = 50;
         float peakhy = Mathf.Max(ini.y, fin.y) + hextra;
-        dkb = GC.Instance.CreateBallistic(gameObject, ini, fin, 1200, peakhy);
+        dkb = GC.Instance.CreateBallistic(gameObject, ini, fin, 1200, peakhy, false);
         dkb.Begin();
         phase = 0;
         CLevel.Instance.clotfleft--;

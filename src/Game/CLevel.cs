@@ -462,7 +462,6 @@ namespace Game
             }
 
             CleanUp();
-            GC.gamepaused = false;      // the menu's close callback that resumes the game is unhooked by CleanUp
             if (paused)
                 GC.Instance.cvsmgrMainMenu.Close();
             GC.Instance.LoadScene("Map", false, Mathf.Max(0.3f, 0.3f) + 0.5f);

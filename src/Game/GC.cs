@@ -153,6 +153,7 @@ namespace Game
 				adestroy = null;
 			}
 			sfx.Purge();
+			gamepaused = false;
 			SceneManager.LoadScene(scene);
 			dimgameDur = CONSTS.THEFADEDUR;
 			// the load takes effect at the end of this frame

@@ -13,7 +13,7 @@ namespace Game
 		public UnityEvent Tap;
 		public int TapsRequired = 1;
 		public int TapsRemaining = 1;
-		public bool busy = true;
+		public bool busy = false;
 
 		public void Enable()
 		{
@@ -32,7 +32,6 @@ namespace Game
 
 		void OnMouseDown()
 		{
-			// busy starts true, so clicks do nothing until another script clears it.
 			if (busy == false)
 			{
 				Tap.Invoke();

@@ -82,7 +82,9 @@ namespace Game.Tests
             // a find: the object lands in its silhouette, which then shows the next one
             CLOToFind first = cl.CLOTFs[0];
             string id = first.ID;
+            Vector3 silh = first.srSilh.transform.position;
             FindCLO(id);
+            Assert.True(Vector3.Distance(CLOGo(id).transform.position, silh) < 50f);
             Assert.True(Until(() => first.ID != id && first.phase == 0));
             Assert.Equal(14, cl.RCLOs.Count);
             Assert.Equal(19, cl.clotfleft);
@@ -235,14 +237,14 @@ namespace Game.Tests
         }
 
         // J87: the menu dims the game and pauses the hourglass and the music; closing resumes;
-        // "go to map" leaves for the Map without an award.
+        // "go to map" leaves for the Map without an award, and nothing stays paused there.
         [Fact]
         public void J87_PauseAndLeave()
         {
             GC gc = Boot();
-            CLT1Scene(1, 30);
-            EnterCLevel(0);
-            TapTutorial(TS.TS_CLT1);
+            CLT2Scene(1);
+            EnterCLevel(1);
+            TapTutorial(TS.TS_CLT2);
             UntilRunning();
             CvsManager_MainMenu mm = gc.cvsmgrMainMenu;
             Click(gc.MF.BtnMenu.gameObject);
@@ -266,7 +268,8 @@ namespace Game.Tests
             Click(gc.MF.BtnMenu.gameObject);
             Click(mm.btnGoToMap.gameObject);
             Assert.True(Until(() => SceneName == "Map"));
-            Assert.True(log.Has("Track clevel_quit: clevel=1"));
+            Assert.True(log.Has("Track clevel_quit: clevel=2"));
+            Assert.False(GC.gamepaused);
             Assert.Equal(CONSTS.CAMORTSIZEZOOMOUT, gc.camMain.orthographicSize);
             Assert.False(gc.MF.goBG.activeSelf);
             Assert.Equal(-1, gc.lastwondiamond);

@@ -72,11 +72,10 @@ namespace Game.Tests
                 CLevel c = root.AddComponent<CLevel>();
                 c.ALBG = Go("ALBG", root.transform);
                 c.ACLOs = Go("ACLOs", c.ALBG.transform);
-                c.ACLOs.transform.localPosition = new Vector3(964f, -686f);	// the world's origin once ALBG sits on AnchorTLG
                 for (int i = 0; i < n; i++)
                 {
                     GameObject go = Go("CLO_" + (100 + i), c.ACLOs.transform, typeof(PolygonCollider2D), typeof(SpriteMask));
-                    go.transform.localPosition = new Vector3(-300f + i % 7 * 100f, 225f - i / 7 * 90f);
+                    go.transform.localPosition = new Vector3(664f + i % 7 * 100f, -461f - i / 7 * 90f);
                     go.GetComponent<PolygonCollider2D>().SetPath(0, CLSquare(Vector2.zero, 30f));
                     CLO clo = go.AddComponent<CLO>();
                     clo.AIMAGE = Go("AIMAGE", go.transform).transform;

@@ -150,7 +150,6 @@ namespace Game.Tests
         }
 
         // A tap target, hidden until an action shows it; the scene wires its Tap event to tap.
-        // busy is false as the scene holds it (level 1's action shows it without clearing it).
         public Tapper Tapper(string name, Vector3 pos, int taps, UnityAction tap)
         {
             GameObject go = Fixture.SpriteGo(name, root.transform);
@@ -161,7 +160,6 @@ namespace Game.Tests
             t.c2d = go.GetComponent<Collider2D>();
             t.sr.enabled = t.c2d.enabled = false;
             t.TapsRequired = t.TapsRemaining = taps;
-            t.busy = false;
             if (tap != null) t.Tap.AddListener(tap);
             return t;
         }
