@@ -681,32 +681,6 @@ namespace Game.Tests
             return mg;
         }
 
-        // A test maze for level 13 (Resources gamedata/Maze, game.md 5.1: 252 x 252 bits, rows
-        // stored bottom to top, least significant bit first), written in a temp Resources folder
-        // that becomes Resources.root: a street from the start (131, 102) north to a junction at
-        // (131, 90), a square loop west of it that leads back to the junction, and a street east
-        // to (214, 90) that turns south to the goal (214, 194).
-        public static void MgMaze()
-        {
-            var bits = new System.Collections.BitArray(252 * 252);
-            void Street(int x0, int y0, int x1, int y1)
-            {
-                for (int x = Math.Min(x0, x1); x <= Math.Max(x0, x1); x++)
-                    for (int y = Math.Min(y0, y1); y <= Math.Max(y0, y1); y++) bits[(251 - y) * 252 + x] = true;
-            }
-            Street(131, 85, 131, 102);
-            Street(125, 85, 131, 85);
-            Street(125, 85, 125, 90);
-            Street(125, 90, 214, 90);
-            Street(214, 90, 214, 194);
-            var bytes = new byte[7938];
-            bits.CopyTo(bytes, 0);
-            string root = System.IO.Path.Combine(DataDir, "Resources");
-            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "gamedata"));
-            System.IO.File.WriteAllBytes(System.IO.Path.Combine(root, "gamedata", "Maze.bytes"), bytes);
-            Resources.root = root;
-        }
-
         // ---- L13 GPS: the TAXI detail where the assembled GPS goes, the background's second
         // image LBG1, the GPS close-up, and the maze map (in a turning parent) with the taxi's
         // direction arrows, the goal marker and five goal images ----

@@ -327,29 +327,29 @@ namespace Game.Tests
             LevelDone(60);
         }
 
-        // J55 (on a test maze, Fixture.MgMaze): the GPS in the taxi starts the drive; the taxi
-        // follows the street alone and stops at the junction with the possible turns shown; a
-        // wrong turn leads round the loop back to the junction; the street east (a corner turns
-        // by itself) reaches the goal (214, 194) and completes the level.
+        // J55 (on the shipped maze, src/Resources/gamedata/Maze.bytes): the GPS in the taxi starts
+        // the drive; the taxi follows the street north from (131, 102), turns the corner by itself
+        // and stops at each junction with the possible turns shown; right, forward, then left lead
+        // to the corner that turns south to the goal (214, 194) and completes the level.
         [Fact]
         public void J55_GpsMaze()
         {
             MG_L13_GPS mg = null;
             Boot();
-            MgMaze();
             Level l = StartLevel(13, ls => mg = Gps(ls));
             Assert.True(Actions.CheckForAction(new Actions.ActionPair(13, "GPS", "TAXI")));
-            Assert.True(Until(() => mg.phase == 20, 20f));
-            Assert.Equal((131, 90), (mg.curX, mg.curY));
-            Assert.True(mg.srForward.enabled && mg.srRight.enabled && mg.srLeft.enabled);
+            void Junction(int x, int y, bool f, bool r, bool left, int dir)
+            {
+                Assert.True(Until(() => mg.phase == 20, 20f));
+                Assert.Equal((x, y), (mg.curX, mg.curY));
+                Assert.Equal((f, r, left), (mg.srForward.enabled, mg.srRight.enabled, mg.srLeft.enabled));
+                mg.OnClickedDir(dir);
+            }
+            Junction(172, 80, true, true, false, 1);
             Assert.Same(l.Zooms["GPS"], l.activezoom);
-            mg.OnClickedDir(0);
-            Assert.True(Until(() => mg.phase != 20));
-            Assert.True(Until(() => mg.phase == 20, 20f));
-            Assert.Equal((131, 90), (mg.curX, mg.curY));
-            Assert.Equal("Level13", SceneName);
-            mg.OnClickedDir(0);
-            Assert.True(Until(() => mg.curX == 214 && mg.curY == 194, 40f));
+            Junction(172, 140, true, true, true, 0);
+            Junction(172, 189, true, false, true, 3);
+            Assert.True(Until(() => mg.curX == 214 && mg.curY == 194, 20f));
             LevelDone(13);
         }
 
