@@ -97,6 +97,10 @@ namespace Game
 				stage == TUTSTAGE.TS_MAPBUTTONPHOTOALBUM || stage == TUTSTAGE.TS_HOURGLASS)
 			{
 				do { yield return null; } while (!GC.Instance.lmbpressed);
+				// the stage closes on the tap; the game takes input once the pointer is released
+				arrow.Deactivate();
+				goMsg.SetActive(false);
+				while (GC.Instance.lmbisdown) yield return null;
 				crShow = null;
 				StageCompleted();
 				if (stage == TUTSTAGE.TS_IOTF)
@@ -125,11 +129,16 @@ namespace Game
 					t = GC.Instance.MF.AIOTF;
 					break;
 				case TUTSTAGE.TS_FIRSTPIECE:
+					// only the piece pointed at can be found; the other two come back with TS_HINTBUTTON
+					Level.Instance.FindPCH("KEY", 1).DisableDetection();
+					Level.Instance.FindPCH("KEY", 2).DisableDetection();
 					t = Level.Instance.FindPCH("KEY", 0).transform;
 					scene = true;
 					Actions.BlockUI(false);         // level 0 starts blocked
 					break;
 				case TUTSTAGE.TS_HINTBUTTON:
+					Level.Instance.FindPCH("KEY", 1).EnableDetection();
+					Level.Instance.FindPCH("KEY", 2).EnableDetection();
 					t = GC.Instance.MF.BtnHint.transform;
 					break;
 				case TUTSTAGE.TS_ZOOMINOUT:
@@ -177,6 +186,7 @@ namespace Game
 					scene = true;
 					break;
 				case TUTSTAGE.TS_MAPBUTTONPHOTOALBUM:
+					GC.Instance.BtnPhotoAlbum.SetActive(true);		// Map.Start showed it only above level 8
 					t = GC.Instance.BtnPhotoAlbum.transform;
 					break;
 				case TUTSTAGE.TS_CLT1:

@@ -236,6 +236,27 @@ namespace Game.Tests
             NoErrors();
         }
 
+        // J86: the tap that closes TS_HOURGLASS, on a mouse, closes the stage and catches nothing;
+        // the game takes input again after the release.
+        [Fact]
+        public void J86_TapClosingTheHourglassStageCatchesNothing()
+        {
+            GC gc = Boot();
+            CLT3Scene(1, 5);
+            EnterCLevel(2);
+            TapTutorial(TS.TS_CLT3);
+            UntilRunning();
+            Assert.True(Until(() => gc.HG.timer == 0f, 100f));
+            CLT3_Mouse m = null;
+            Assert.True(Until(() => TutorialController.Instance.goMsg.activeSelf && (m = System.Array.Find(CLT3.Instance.AMICE.GetComponentsInChildren<CLT3_Mouse>(), x => x.c2d.enabled)) != null));
+            Click(m.gameObject);
+            Assert.True(TutorialController.Instance.IsStageDone(TS.TS_HOURGLASS));
+            Assert.False(gc.blockUI);
+            Seconds(2f);
+            Assert.Equal("25", CLT3.Instance.tmptNumMice.text);
+            NoErrors();
+        }
+
         // J87: the menu dims the game and pauses the hourglass and the music; closing resumes;
         // "go to map" leaves for the Map without an award, and nothing stays paused there.
         [Fact]

@@ -338,6 +338,23 @@ namespace Game.Tests
             Assert.Equal(2, gc.highestenabledlevel);
         }
 
+        // J31: completing level 8 shows the album button's stage, with the button it points at; a
+        // tap closes it and the button opens the album.
+        [Fact]
+        public void J31_AlbumButtonTutorialShowsTheButton()
+        {
+            MapScene m = EnterMap(gc => { gc.highestenabledlevel = gc.lastcompletedlevel = gc.lastplayedlevel = 8; }, false);
+            TutorialController tc = TutorialController.Instance;
+            Assert.True(Until(() => tc.goMsg.activeSelf));
+            Assert.Equal("Tutorial/TS_MAPBUTTONPHOTOALBUM", tc.locMsg.Term);
+            Assert.True(GC.Instance.BtnPhotoAlbum.activeSelf);
+            TapScreen();
+            MapWaitsForInput(m);
+            Click(GC.Instance.BtnPhotoAlbum);
+            Assert.True(Until(() => SceneName == "PhotoAlbum"));
+            NoErrors();
+        }
+
         // J32: the replay-intro dialogue: No closes it and the map goes on; Yes plays the game intro,
         // which returns to the map.
         [Fact]

@@ -28,8 +28,8 @@ namespace Game.Tests
             ls.Mouse("MOUSE0", new Vector3(-400, -150));
         }
 
-        // J50: level 0 leads through its stages — the objects to find (a tap), the first piece,
-        // the hint button, zooming (the next KEY pieces), the twinkle (the KEY made), the mouse
+        // J50: level 0 leads through its stages — the objects to find (a tap), the first piece
+        // (only that one can be found), the hint button, zooming (the next KEY pieces), the twinkle (the KEY made), the mouse
         // (the KEY on the DOOR) — and, once the caught mouse has landed, ends itself and goes to
         // the Map with level 1 next; it is never saved, and the done stages are kept.
         [Fact]
@@ -42,6 +42,8 @@ namespace Game.Tests
             TapScreen();
             Assert.True(TC.IsStageDone(TS.TS_IOTF));
             Assert.True(Until(() => Showing(TS.TS_FIRSTPIECE) && !gc.blockUI));
+            Click(l.FindPCH("KEY", 1).gameObject);	// not the piece pointed at
+            Assert.False(l.FindPCH("KEY", 1).found);
 
             Click(l.FindPCH("KEY", 0).gameObject);
             Assert.True(TC.IsStageDone(TS.TS_FIRSTPIECE));
