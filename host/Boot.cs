@@ -190,7 +190,6 @@ namespace GameHost
             mf.BtnHint = MakeSprite("BtnHint", t, true).AddComponent<HintButton>();
             mf.BtnHint.imFiller = Make<Image>("Filler", mf.BtnHint.transform, true);
             mf.BtnHint.imFiller.sprite = Blank();	// the hint starts from its middle
-            mf.BtnHint.goReady = MakeSprite("Ready", mf.BtnHint.transform);
             mf.BtnSkipPuzzle = MakeSprite("BtnSkipPuzzle", t, true).AddComponent<SkipPuzzleButton>();
             mf.BtnSkipPuzzle.imFiller = Make<Image>("Filler", mf.BtnSkipPuzzle.transform, true);
             mf.BtnMenu = MakeSprite("BtnMenu", t, true).AddComponent<MenuButton>();

@@ -1,6 +1,6 @@
 /*
- * The hint button of the frame (MainFrame.BtnHint). imFiller shows how far GC.hintmeter has refilled
- * and goReady shows when a hint can be taken; a click with a full meter asks Level.OnClickedHint.
+ * The hint button of the frame (MainFrame.BtnHint). imFiller shows how far GC.hintmeter has refilled;
+ * a click asks Level.OnClickedHint, which gives a hint only with a full meter.
  * Level shows it (Enable) while a piece is left to find.
  */
 using UnityEngine;
@@ -9,7 +9,6 @@ using UnityEngine.UI;
 public class HintButton : MonoBehaviour
 {
     public Image imFiller;
-    public GameObject goReady;
 
     void OnMouseDown()
     {
@@ -26,7 +25,7 @@ public class HintButton : MonoBehaviour
 
     void OnMouseUpAsButton()
     {
-        if (!Game.GC.Instance.blockUI && Game.GC.Instance.hintmeter >= 1f)
+        if (!Game.GC.Instance.blockUI)
         {
             Game.Level.Instance.msdownlist.Remove(gameObject);
             Game.Level.Instance.OnClickedHint();
@@ -36,7 +35,6 @@ public class HintButton : MonoBehaviour
     public void UpdateState()
     {
         imFiller.fillAmount = Game.GC.Instance.hintmeter;
-        goReady.SetActive(Game.GC.Instance.hintmeter >= 1f);
     }
 
     public void Enable()

@@ -14,7 +14,6 @@ public class IOToFind : MonoBehaviour
     public bool found;                  // set in the scene for objects owned from the start
     public List<PieceInv> PCIs = new List<PieceInv>();
     public Vector3 targetPos;
-    public int numpiecesleft;
 
     public string NameTag { get { return Level.Instance.iobase + ID; } }
 
@@ -92,7 +91,7 @@ public class IOToFind : MonoBehaviour
 
     public void UpdateNumPieces()
     {
-        numpiecesleft = 0;
+        int numpiecesleft = 0;
         foreach (PieceInv pci in PCIs)
             if (!pci.found)
                 numpiecesleft++;

@@ -1,5 +1,6 @@
 // Rotates its object about z (localEulerAngles.z, degrees) from a start to an end angle over a
-// duration, like Mover and Scaler: a curve, an SAEB end behaviour and a delay, advanced by GC.dt.
+// duration, like Mover and Scaler: a curve, an SAEB end behaviour (STOP, or PINGPONG1: back once,
+// then hidden) and a delay, advanced by GC.dt.
 // RotateInf turns at a constant speed until StopRotating.
 using UnityEngine;
 
@@ -34,29 +35,8 @@ public class Rotator : MonoBehaviour
                     GetComponent<Renderer>().enabled = false;
                     Stop();
                 }
-                else if (saeb == Game.SAEB.SAEB_DEACTIVATE)
-                {
-                    gameObject.SetActive(false);
-                    Stop();
-                }
-                else if (saeb == Game.SAEB.SAEB_DESTROY)
-                {
-                    Stop();
-                    Destroy(gameObject);
-                }
-                else if (saeb == Game.SAEB.SAEB_RESET)
-                {
-                    SetAngle(sAngle);
-                    Stop();
-                }
-                else if (saeb == Game.SAEB.SAEB_LOOP)
-                    Rotate(sAngle, eAngle, duration, mode, saeb);
-                else if (saeb == Game.SAEB.SAEB_PINGPONG)
-                    Rotate(eAngle, sAngle, duration, mode, Game.SAEB.SAEB_PINGPONG);
                 else if (saeb == Game.SAEB.SAEB_PINGPONG1)
                     Rotate(eAngle, sAngle, duration, mode, Game.SAEB.SAEB_DISABLE);
-                else if (saeb == Game.SAEB.SAEB_PINGPONG1STAY)
-                    Rotate(eAngle, sAngle, duration, mode, Game.SAEB.SAEB_STOP);
                 else
                     Stop();
             }

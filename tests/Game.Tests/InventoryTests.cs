@@ -34,7 +34,6 @@ namespace Game.Tests
             IOToFind iotf = l.InvTF["CUTTER"];
             Assert.True(Until(() => iotf.PCIs[0].found));
             Assert.False(iotf.PCIs[0].gameObject.activeSelf);
-            Assert.Equal(1, iotf.numpiecesleft);
             Assert.False(iotf.found);
             Assert.Equal(0, l.saveblockcnt);
             Assert.False(l.Inv.ContainsKey("CUTTER"));
@@ -154,12 +153,11 @@ namespace Game.Tests
             Level l = Cutter(1);
             HintButton hb = GC.Instance.MF.BtnHint;
             Assert.True(hb.gameObject.activeSelf);
-            Assert.False(hb.goReady.activeSelf);
             Click(hb.gameObject);
             Assert.Equal(0, l.phase);
             Assert.False(GC.Instance.blockUI);
 
-            Assert.True(Until(() => hb.goReady.activeSelf, 61f));
+            Assert.True(Until(() => hb.imFiller.fillAmount >= 1f, 61f));
             Click(hb.gameObject);
             Assert.True(GC.Instance.blockUI);
             Assert.True(Until(() => GC.Instance.hintmeter < 0.05f));     // spent as the hint sets off, refilling

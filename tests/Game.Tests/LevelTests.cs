@@ -358,7 +358,6 @@ namespace Game.Tests
             Assert.False(l.IsActiveIOTF("WRENCH"));
             IOToFind sd = l.InvTF["SCREWDRIVER"];
             Assert.True(sd.gameObject.activeSelf && sd.PCIs[2].found && !sd.PCIs[0].found);
-            Assert.Equal(2, sd.numpiecesleft);
             Assert.True(l.FindPCH("SCREWDRIVER", 0).gameObject.activeSelf);
             Assert.True(GC.Instance.MF.BtnHint.gameObject.activeSelf);
             NoErrors();
