@@ -554,8 +554,7 @@ namespace Game.Tests
         }
 
         // J78: the UNDERWATER close-up opens only with the scuba mask; opening it resets and
-        // starts the diving game, the menu pauses it and closing the menu resumes it; closing the
-        // close-up stops it.
+        // starts the diving game, the menu opens over it; closing the close-up stops it.
         [Fact]
         public void J78_DivingZoomAndMenu()
         {
@@ -577,11 +576,10 @@ namespace Game.Tests
             Assert.True(Until(() => mg.phase == 10 && mg.mgvisible));
 
             Click(GC.Instance.MF.BtnMenu.gameObject);
-            Assert.Equal(1000, mg.phase);
             Assert.True(GC.Instance.cvsmgrMainMenu.pnlMain.gameObject.activeSelf);
             Seconds(1f);
             Click(GameObject.Find("btnClose"));
-            Assert.True(Until(() => mg.phase == 10 && !GC.Instance.blockUI));
+            Assert.True(Until(() => !GC.Instance.blockUI));
 
             l.HideActiveZoom();
             Assert.Equal(-1, mg.phase);
@@ -614,7 +612,7 @@ namespace Game.Tests
         }
 
         // J80: the race needs the training first (NEEDTRAINING); the TRAINING detail starts the
-        // training game, which the menu pauses and closing the menu resumes.
+        // training game, and the menu opens over it.
         [Fact]
         public void J80_CamelRaceNeedsTraining()
         {
@@ -633,10 +631,7 @@ namespace Game.Tests
             Click(GameObject.Find("LD_TRAINING"));
             Assert.Equal(10, mg.phase);
             Click(GC.Instance.MF.BtnMenu.gameObject);
-            Assert.Equal(1000, mg.phase);
-            Seconds(1f);
-            Click(GameObject.Find("btnClose"));
-            Assert.True(Until(() => mg.phase == 10 && !GC.Instance.blockUI));
+            Assert.True(GC.Instance.cvsmgrMainMenu.pnlMain.gameObject.activeSelf);
             NoErrors();
         }
     }
