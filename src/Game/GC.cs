@@ -28,8 +28,6 @@ namespace Game
 		public SS nextss;
 		public int nextphase;
 		public int phase = -1;
-		GS gs;
-		SS ss;
 
 		// progress
 		public int curlevel = -2, curchapter, curclevel;
@@ -83,10 +81,6 @@ namespace Game
 		const string SAVEDIR = "gamedata";
 
 		void Awake() {
-			if (Instance != null && Instance != this) {
-				Destroy(gameObject);
-				return;
-			}
 			Instance = this;
 			DontDestroyOnLoad(gameObject);
 			DefaultMaterial = new Material(Shader.Find("Sprites/Default"));
@@ -97,7 +91,6 @@ namespace Game
 
 		// boot: data folder, saved game, sprites, menus, services, then the start screen
 		void Start() {
-			if (Instance != this) return;
 			fileManager.initialize();
 			LoadGame();
 			SM.GC = this;
@@ -158,7 +151,7 @@ namespace Game
 			// the load takes effect at the end of this frame
 			yield return null;
 			while (SceneManager.GetActiveScene().name != scene) yield return null;
-			gs = nextgs; ss = nextss; phase = nextphase;
+			phase = nextphase;
 			// the screen stays dark: each scene undims itself, except these two
 			if (scene == "StartScreen") SetupStartScreen();
 			else if (scene == "GameIntro") StartCoroutine(GameIntro());
@@ -239,7 +232,7 @@ namespace Game
 			Put(doc, "sfxvolume", sfxvolume.ToString(CultureInfo.InvariantCulture));
 			Put(doc, "ambvolume", ambvolume.ToString(CultureInfo.InvariantCulture));
 			Put(doc, "language", LocalizationManager.CurrentLanguageCode);
-			if (TutorialController.Instance != null) Put(doc, "tutorial", TutorialController.Instance.stagedone);
+			Put(doc, "tutorial", TutorialController.Instance.stagedone);
 			fileManager.createXMLFile(fileManager.docPath, SAVEDIR, "gamesave", "xml", doc.OuterXml, "plaintext");
 		}
 
@@ -255,8 +248,8 @@ namespace Game
 			hintmeter = 0f;
 			musvolume = sfxvolume = ambvolume = 1f;
 			string lang = "";
-			bool[] tut = TutorialController.Instance != null ? TutorialController.Instance.stagedone : null;
-			if (tut != null) System.Array.Clear(tut, 0, tut.Length);
+			bool[] tut = TutorialController.Instance.stagedone;
+			System.Array.Clear(tut, 0, tut.Length);
 
 			XmlElement root = fileManager.loadXMLFile(fileManager.docPath, SAVEDIR, "gamesave", "xml", "plaintext").DocumentElement;
 			if (root != null) {
@@ -290,7 +283,7 @@ namespace Game
 				ambvolume = GetF(root, "ambvolume", ambvolume);
 				XmlNode n = root.SelectSingleNode("language");
 				if (n != null) lang = n.InnerText;
-				if (tut != null) Get(root, "tutorial", tut);
+				Get(root, "tutorial", tut);
 			}
 			curchapter = GetChapter(curlevel);
 			if (lang != "") LocalizationManager.CurrentLanguageCode = lang;

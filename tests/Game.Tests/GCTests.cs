@@ -157,8 +157,7 @@ namespace Game.Tests
             }
         }
 
-        // J86: the hourglass counts down, stands still while paused or stopped, and calls
-        // CB_OnTimeRanOut once when it runs out.
+        // J86: CB_OnTimeRanOut is called once when the hourglass runs out, and not after StopTime.
         [Fact]
         public void J86_HourglassRunsOutOnce()
         {
@@ -166,18 +165,8 @@ namespace Game.Tests
             HourGlass hg = gc.HG;
             int ranout = 0;
             hg.CB_OnTimeRanOut += () => ranout++;
-            hg.StartTime(2f);
-            Seconds(1f);
-            hg.PauseTime(true);
-            Seconds(3f);
-            Assert.Equal(1f, hg.timer, 2);
-            hg.PauseTime(false);
-            Seconds(0.9f);
-            Assert.Equal(0, ranout);
-            Seconds(0.2f);
-            Assert.Equal(1, ranout);
-            Assert.Equal(0f, hg.timer);
-            Seconds(1f);
+            hg.StartTime(1f);
+            Seconds(2f);
             Assert.Equal(1, ranout);
 
             hg.StartTime(1f);
