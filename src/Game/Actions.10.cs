@@ -6,9 +6,9 @@ namespace Game
     {
         public struct ActionPair
         {
-            public int L;								// level number
-            public string IO;							// inventory object ID
-            public string LD;							// location detail ID
+            public int L;								// path code - 1 for CUST path, 2 for PERCON path, 3 for OCCAS path
+            public string IO;							// icon resource name
+            public string LD;							// level data file name
 
             public ActionPair(int l, string io, string ld)
             {
