@@ -1,6 +1,7 @@
 // Mini-game of level 44, the rotators behind the mechanism door (found by ID "ROTATORS"). Its rule
 // is not in the source: Actions.5 only calls the inherited ResetMG(-1) once the four heads are
-// placed and the door opens. It keeps the skip-puzzle state with the level save.
+// placed and the door opens, and skipping it opens the temple door. It keeps the skip-puzzle state
+// with the level save.
 using System.Xml;
 
 namespace Game
@@ -12,6 +13,12 @@ namespace Game
             Level.Instance.CB_SaveLevel += SaveData;
             Level.Instance.CB_LoadLevel += LoadData;
             phase = -1;
+        }
+
+        // skipping does what solving the rotators does: it opens the temple door
+        public override void SkipMG()
+        {
+            Level.Instance.StartCoroutine(Actions.SpecialAction_C5_L04_OpenTempleDoor());
         }
 
         public void SaveData(XmlDocument xmldoc)

@@ -588,7 +588,8 @@ namespace Game.Tests
         }
 
         // J79: the fourth head placed (LION) opens the mechanism door and resets the rotators,
-        // which become skippable; the flag is kept with the level.
+        // which become skippable; the flag is kept with the level; in the close-up the skip button
+        // opens the temple door.
         [Fact]
         public void J79_RotatorsAfterHeads()
         {
@@ -597,8 +598,11 @@ namespace Game.Tests
             {
                 foreach (string h in new[] { "CAMEL", "FOX", "HORSE", "LION" }) ls.LImg(h + "HEADMASK", h == "LION");
                 ls.LocDet("LIONHEADPLACE", new Vector3(300, -300));
-                ls.LocDet("ZDOORMECHANISM", new Vector3(-300, -300)).gameObject.SetActive(false);
+                LocDet zd = ls.LocDet("ZDOORMECHANISM", new Vector3(-300, -300));
+                zd.gameObject.SetActive(false);
+                ls.Zoom("DOORMECHANISM", zd);
                 ls.LImg("MECHANISMDOOR").gameObject.AddComponent<Mover>();
+                ls.LImg("TEMPLEDOOR").gameObject.AddComponent<Mover>();
                 ls.Own("LION");
                 mg = ls.MiniGame<MG_L44_ROTATORS>("ROTATORS");
             };
@@ -607,8 +611,17 @@ namespace Game.Tests
             Assert.True(Actions.CheckForAction(new Actions.ActionPair(44, "LION", "LIONHEADPLACE")));
             Assert.True(Until(() => l.IsActiveLD("ZDOORMECHANISM") && !GC.Instance.blockUI));
             Assert.True(mg.spactive);
-            Reenter(44, build);
+            l = Reenter(44, build);
             Assert.True(mg.spactive);
+            Click(l.FindLD("ZDOORMECHANISM").gameObject);
+            SkipPuzzleButton sp = GC.Instance.MF.BtnSkipPuzzle;
+            Assert.True(Until(() => sp.gameObject.activeSelf));
+            Assert.True(Until(() => GC.Instance.skippuzzlemeter >= 1f, 121f));
+            Transform door = l.FindLI("TEMPLEDOOR").transform;
+            float x = door.localPosition.x;
+            Click(sp.gameObject);
+            Assert.True(Until(() => door.localPosition.x == x + 144f));
+            NoErrors();
         }
 
         // J80: the race needs the training first (NEEDTRAINING); the TRAINING detail starts the
