@@ -1,7 +1,8 @@
 /*
- * The engine's part of the start: the first scene's objects and the StartScreen scene, built by
- * code as the scenes would hold them (the components and references the game's code uses, no art
- * and no layout beyond what the code reads), registered with the stand-in's SceneManager.
+ * The engine's part of the start: the expansion check (build index 0), the first scene's objects
+ * (build index 1) and the StartScreen scene, built by code as the scenes would hold them (the
+ * components and references the game's code uses, no art and no layout beyond what the code reads),
+ * registered with the stand-in's SceneManager.
  */
 using System;
 using System.IO;
@@ -23,18 +24,27 @@ namespace GameHost
         static Sprite blank;
         static Transform prefabs;
 
-        // Resets the engine stand-in, builds the first scene with GC, and runs frames until the
-        // start screen is up. Saves go to dataDir; resources come from the game's Resources folder.
+        // Opens the app and runs frames until the start screen is up.
         public static GC Start(string dataDir, string resourcesDir = null)
+        {
+            Open(dataDir, resourcesDir);
+            EngineLoop.RunSeconds(1f);
+            return GC.Instance;
+        }
+
+        // Resets the engine stand-in, registers the scenes and loads build index 0 (the expansion
+        // check, which loads the first scene with GC). Saves go to dataDir; resources come from the
+        // game's Resources folder.
+        public static void Open(string dataDir, string resourcesDir = null)
         {
             EngineLoop.Reset();
             Application.persistentDataPath = dataDir;
             Application.dataPath = dataDir;
             Resources.root = resourcesDir ?? Path.Combine(AppContext.BaseDirectory, "Resources");
+            SceneManager.Register("OBBCheck", BuildOBBCheck, 0);
+            SceneManager.Register("Boot", BuildFirstScene, 1);
             SceneManager.Register("StartScreen", BuildStartScreen);
-            GC gc = BuildFirstScene();
-            EngineLoop.RunSeconds(1f);
-            return gc;
+            SceneManager.LoadScene(0);
         }
 
         public static Sprite Blank()
@@ -82,9 +92,33 @@ namespace GameHost
             return (T)Make(name, prefabs, false, comps).GetComponent(typeof(T));
         }
 
+        // Build index 0: the expansion file check, its messages and Download button hidden until
+        // it needs them.
+        static void BuildOBBCheck()
+        {
+            GameObject root = new GameObject("CvsOBBCheck");
+            root.SetActive(false);
+            root.AddComponent<RectTransform>();
+            root.layer = UILAYER;
+            root.AddComponent<Canvas>();
+            OBBChecker obb = root.AddComponent<OBBChecker>();
+            TextMeshProUGUI Text(string name)
+            {
+                TextMeshProUGUI t = Make<TextMeshProUGUI>(name, root.transform, true);
+                t.gameObject.SetActive(false);
+                return t;
+            }
+            obb.tmptExternalStorage = Text("tmptExternalStorage");
+            obb.tmptExpansionFile = Text("tmptExpansionFile");
+            obb.tmptDownloading = Text("tmptDownloading");
+            obb.btnDownload = MakeButton("btnDownload", root.transform, obb.onFetchClicked);
+            obb.btnDownload.gameObject.SetActive(false);
+            root.SetActive(true);
+        }
+
         // Everything GC and the persistent objects refer to, under one root built inactive so that
         // every field is set before the first Awake (GC's comes first, being on the root).
-        static GC BuildFirstScene()
+        static void BuildFirstScene()
         {
             GameObject root = new GameObject("GC");
             root.SetActive(false);
@@ -177,7 +211,6 @@ namespace GameHost
             gc.matSilhouetteExtAlpha = new Material(Shader.Find("Sprites/SilhouetteExtAlpha"));
 
             root.SetActive(true);
-            return gc;
         }
 
         static MainFrame BuildMainFrame(string name, Transform ui, MainFrame.MFORIENTATION mfo)

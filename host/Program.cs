@@ -1,7 +1,7 @@
 /*
- * The start: does the engine's part for the game. It builds the first scene (Boot), then runs the
- * frame loop at a fixed 60 frames a second of game time, driven by commands on standard input,
- * one a line, each echoed with what it did:
+ * The start: does the engine's part for the game. It opens the app (Boot: the expansion check, then
+ * the first scene), then runs the frame loop at a fixed 60 frames a second of game time, driven by
+ * commands on standard input, one a line, each echoed with what it did:
  *   click NAME   a UI button's onClick, or press and release over the named object's collider
  *   tap X Y      press and release at screen coordinates
  *   wait SECONDS run that many seconds of frames

@@ -29,20 +29,20 @@ namespace Game.Tests
             NoErrors();
         }
 
-        // J126: off Android the expansion check loads build index 1 at once.
+        // J126: the app opens at build index 0, whose expansion check loads build index 1 (GC) at
+        // once off Android.
         [Fact]
         public void J126_ExpansionCheckLoadsBootOffAndroid()
         {
             Boot();
-            bool booted = false;
-            SceneManager.Register("OBBCheck", () => new GameObject("OBBChecker").AddComponent<OBBChecker>(), 0);
-            SceneManager.Register("Boot", () => booted = true, 1);
-            SceneManager.LoadScene(0);
+            GameHost.Boot.Open(DataDir);	// the app opened again, watched frame by frame
             Frames(1);
             Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+            Assert.NotNull(Object.FindObjectOfType<OBBChecker>());
             Frames(1);
             Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
-            Assert.True(booted);
+            Assert.NotNull(GC.Instance);
+            Assert.True(Until(() => SceneName == "StartScreen"));
             NoErrors();
         }
 
