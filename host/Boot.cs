@@ -338,6 +338,11 @@ namespace GameHost
             mm.locSubTitle = Text("SubTitle");
             mm.locDescription = Text("Description");
             MakeButton("btnMSGamePlay", d, mm.OnClickedMSGamePlay);
+            // the menu slides in from the screen's left: its buttons show once open (x + 626), the
+            // sub panels left of them once slid on to a sub panel (x + 1536)
+            mm.pnlButtons.localPosition = mm.btnClose.transform.localPosition = new Vector3(-1100f, 0f);
+            foreach (RectTransform sub in new[] { mm.pnlHowToPlay, mm.pnlSettings, mm.pnlCredits, mm.pnlMoreStories })
+                sub.localPosition = new Vector3(-1900f, 0f);
             return mm;
         }
 
@@ -402,6 +407,11 @@ namespace GameHost
             ss.btnFBLogOut = MakeButton("btnFBLogOut", ss.rtBLS, ss.OnClickFBLogOut);
             ss.btnSelectLanguage = MakeButton("btnSelectLanguage", ss.rtTLS, ss.OnClickSelectLanguage);
             ss.btnExit = MakeButton("btnExit", ss.rtTLS, ss.OnClickExit);
+            // the main buttons pop in and out by their animators' Show, hidden until first shown
+            RuntimeAnimatorController pop = new RuntimeAnimatorController().AddState("Hidden").AddState("Shown")
+                .AddTransition("Hidden", "Shown", "Show").AddTransition("Shown", "Hidden", "Show", RuntimeAnimatorController.Condition.IfNot);
+            foreach (Button b in new[] { ss.btnPlay, ss.btnContinue, ss.btnMainMenu, ss.btnFBLike, ss.btnFBLogOut, ss.btnSelectLanguage, ss.btnExit })
+                b.GetComponent<Animator>().runtimeAnimatorController = pop;
             ss.pnlResetYesNo = Make<Image>("pnlResetYesNo", t, true);
             MakeButton("btnResetYes", ss.pnlResetYesNo.transform, ss.OnClickResetYes);
             MakeButton("btnResetNo", ss.pnlResetYesNo.transform, ss.OnClickResetNo);
@@ -416,6 +426,7 @@ namespace GameHost
             foreach (string code in new[] { "en", "es", "fr" })
                 MakeButton("btnLang_" + code, lang.transform, () => ss.OnClickLang(code));
             MakeButton("btnCloseLanguage", lang.transform, ss.OnClickCloseLanguage);
+            foreach (Transform b in lang.transform) b.localPosition = new Vector3(-1530f, 0f);	// off the screen's left until slid open
             root.SetActive(true);
         }
     }

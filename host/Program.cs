@@ -3,9 +3,10 @@
  * the first scene), then runs the frame loop at a fixed 60 frames a second of game time, driven by
  * commands on standard input, one a line, each echoed with what it did:
  *   click NAME   a UI button's onClick, or press and release over the named object's collider
+ *                (when a player can see it)
  *   tap X Y      press and release at screen coordinates
  *   wait SECONDS run that many seconds of frames
- *   look         the active objects with their texts, and the current scene
+ *   look         the objects a player sees, with their texts, and the current scene
  *   quit
  * Saves go to the folder named by GAME_DATA (default: a folder in the user's data directory).
  */
@@ -79,6 +80,7 @@ namespace GameHost
         {
             GameObject go = GameObject.Find(name);
             if (go == null) return "no active object " + name;
+            if (!Seen(go)) return name + " is hidden";
             Button b = go.GetComponent<Button>();
             if (b != null)
             {
@@ -88,13 +90,30 @@ namespace GameHost
             }
             Collider2D c = go.GetComponent<Collider2D>();
             if (c == null) return name + " is neither a button nor has a collider";
+            Vector3 p = CameraOf(go).WorldToScreenPoint(c.bounds.center);
+            Tap(p);
+            return "clicked " + name + " at " + ((int)p.x) + " " + ((int)p.y);
+        }
+
+        // The camera that draws the object's layer (the topmost of those that do).
+        static Camera CameraOf(GameObject go)
+        {
             Camera cam = null;
             foreach (Camera k in Camera.allCameras)
                 if ((k.cullingMask & (1 << go.layer)) != 0 && (cam == null || k.depth > cam.depth)) cam = k;
-            if (cam == null) return "no camera shows " + name;
-            Vector3 p = cam.WorldToScreenPoint(c.bounds.center);
-            Tap(p);
-            return "clicked " + name + " at " + ((int)p.x) + " " + ((int)p.y);
+            return cam;
+        }
+
+        // What a player sees: active, not scaled to nothing, not in a Hidden animator state (popped
+        // out), and on the screen through the camera that draws it.
+        public static bool Seen(GameObject go)
+        {
+            if (!go.activeInHierarchy || go.transform.lossyScale.x == 0f || go.transform.lossyScale.y == 0f) return false;
+            for (Transform t = go.transform; t != null; t = t.parent)
+                if (t.GetComponent<Animator>() != null && t.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Hidden")) return false;
+            Camera cam = CameraOf(go);
+            Vector3 p = cam != null ? cam.WorldToScreenPoint(go.transform.position) : -Vector3.one;
+            return p.x >= 0f && p.x <= Screen.width && p.y >= 0f && p.y <= Screen.height;
         }
 
         public static string Look()
@@ -103,6 +122,7 @@ namespace GameHost
             foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
             {
                 GameObject go = t.gameObject;
+                if (!Seen(go)) continue;
                 bool button = go.GetComponent<Button>() != null || go.GetComponent<Collider2D>() != null;
                 TMP_Text text = button ? go.GetComponentInChildren<TMP_Text>() : go.GetComponent<TMP_Text>();
                 if (!button && (text == null || (t.parent != null && t.parent.GetComponent<Button>() != null))) continue;

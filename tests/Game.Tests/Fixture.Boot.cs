@@ -42,8 +42,10 @@ namespace Game.Tests
             return b.GetComponent<Animator>().GetBool("Show");
         }
 
+        // Presses a UI button once it shows (a menu sliding in).
         public static void PressUI(string button)
         {
+            Until(() => GameObject.Find(button) != null && Program.Seen(GameObject.Find(button)));
             Assert.Equal("clicked button " + button, Program.Click(button));
         }
 

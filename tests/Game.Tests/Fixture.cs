@@ -72,9 +72,11 @@ namespace Game.Tests
             Program.Tap(cam.WorldToScreenPoint(world));
         }
 
-        // Press and release over an object's collider, through the camera that shows its layer.
+        // Press and release over an object's collider, through the camera that shows its layer,
+        // once it shows (a menu sliding in).
         public static void Click(GameObject go)
         {
+            Until(() => Program.Seen(go));
             Assert.StartsWith("clicked", Program.Click(go.name));
         }
 

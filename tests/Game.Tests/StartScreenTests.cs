@@ -273,7 +273,8 @@ namespace Game.Tests
             NoErrors();
         }
 
-        // J11: Exit (hidden here; a scene that shows it) asks; No brings the buttons back, Yes quits.
+        // J11: Exit (hidden here; shown and popped in as a scene that shows it) asks; No brings the
+        // buttons back, Yes quits.
         [Fact]
         public void J11_ExitAsksThenQuits()
         {
@@ -281,6 +282,7 @@ namespace Game.Tests
             CvsManager_StartScreen ss = gc.cvsmgrStartScreen;
             Assert.False(IsShown("btnExit"));
             ss.btnExit.gameObject.SetActive(true);
+            ss.ShowMainButtons();
             PressUI("btnExit");
             Assert.True(gc.blockUI);
             Assert.False(Popped(ss.btnPlay));
