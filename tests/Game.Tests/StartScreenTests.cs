@@ -29,20 +29,20 @@ namespace Game.Tests
             NoErrors();
         }
 
-        // J126: off Android the expansion check loads build index 1 at once.
+        // J126: the app opens at build index 0, whose expansion check loads build index 1 (GC) at
+        // once off Android.
         [Fact]
         public void J126_ExpansionCheckLoadsBootOffAndroid()
         {
             Boot();
-            bool booted = false;
-            SceneManager.Register("OBBCheck", () => new GameObject("OBBChecker").AddComponent<OBBChecker>(), 0);
-            SceneManager.Register("Boot", () => booted = true, 1);
-            SceneManager.LoadScene(0);
+            GameHost.Boot.Open(DataDir);	// the app opened again, watched frame by frame
             Frames(1);
             Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+            Assert.NotNull(Object.FindObjectOfType<OBBChecker>());
             Frames(1);
             Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
-            Assert.True(booted);
+            Assert.NotNull(GC.Instance);
+            Assert.True(Until(() => SceneName == "StartScreen"));
             NoErrors();
         }
 
@@ -273,7 +273,8 @@ namespace Game.Tests
             NoErrors();
         }
 
-        // J11: Exit (hidden here; a scene that shows it) asks; No brings the buttons back, Yes quits.
+        // J11: Exit (hidden here; shown and popped in as a scene that shows it) asks; No brings the
+        // buttons back, Yes quits.
         [Fact]
         public void J11_ExitAsksThenQuits()
         {
@@ -281,6 +282,7 @@ namespace Game.Tests
             CvsManager_StartScreen ss = gc.cvsmgrStartScreen;
             Assert.False(IsShown("btnExit"));
             ss.btnExit.gameObject.SetActive(true);
+            ss.ShowMainButtons();
             PressUI("btnExit");
             Assert.True(gc.blockUI);
             Assert.False(Popped(ss.btnPlay));
