@@ -6,8 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         public bool orthographic = true;
@@ -18,7 +16,6 @@ namespace UnityEngine
         public float depth;
         public int cullingMask = -1;
         public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
         float m_Aspect = -1f;
 
@@ -28,24 +25,12 @@ namespace UnityEngine
             get => new Rect(m_Rect.x * Screen.width, m_Rect.y * Screen.height, m_Rect.width * Screen.width, m_Rect.height * Screen.height);
             set => m_Rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height);
         }
-        public int pixelWidth => (int)Math.Round(pixelRect.width);
-        public int pixelHeight => (int)Math.Round(pixelRect.height);
 
         // width / height of the view; follows the pixel rect until set.
         public float aspect
         {
             get { if (m_Aspect > 0f) return m_Aspect; Rect r = pixelRect; return r.height > 0f ? r.width / r.height : 1f; }
             set => m_Aspect = value;
-        }
-        public void ResetAspect() => m_Aspect = -1f;
-
-        public static Camera main
-        {
-            get
-            {
-                foreach (Camera c in allCameras) if (c.CompareTag("MainCamera")) return c;
-                return null;
-            }
         }
 
         // Enabled cameras on active objects.
@@ -58,7 +43,6 @@ namespace UnityEngine
                 return list.ToArray();
             }
         }
-        public static int allCamerasCount => allCameras.Length;
 
         // Half the view's height and width at distance d in front of the camera.
         float HalfHeight(float d) => orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * d;
@@ -80,17 +64,11 @@ namespace UnityEngine
             return new Vector3(r.center.x + l.x / (hh * aspect) * r.width * 0.5f, r.center.y + l.y / hh * r.height * 0.5f, l.z);
         }
 
-        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(ViewportToScreenPoint(v));
         public Vector3 WorldToViewportPoint(Vector3 w) => ScreenToViewportPoint(WorldToScreenPoint(w));
         public Vector3 ScreenToViewportPoint(Vector3 p)
         {
             Rect r = pixelRect;
             return new Vector3((p.x - r.x) / r.width, (p.y - r.y) / r.height, p.z);
-        }
-        public Vector3 ViewportToScreenPoint(Vector3 v)
-        {
-            Rect r = pixelRect;
-            return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z);
         }
 
         // The world point under a screen point on the plane z = worldZ (for 2D picking), and its distance along the

@@ -40,7 +40,6 @@ namespace UnityEngine
             Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.timeD += Time.deltaTime;
-            Time.unscaledTimeD += dt;
             Time.frameCount++;
 
             Input.BeginFrame();
@@ -71,7 +70,7 @@ namespace UnityEngine
                 {
                     if (c.started || !c.live || c.destroyed) continue;
                     c.started = any = true;
-                    if (c.Send("Start") is IEnumerator routine && c is MonoBehaviour mb) StartRoutine(mb, routine, "Start");
+                    if (c.Send("Start") is IEnumerator routine && c is MonoBehaviour mb) StartRoutine(mb, routine);
                 }
             }
         }
@@ -97,14 +96,14 @@ namespace UnityEngine
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (!owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, routine = routine, method = method };
+            var c = new Coroutine { owner = owner, routine = routine };
             coroutines.Add(c);
             Step(c);
             return c;
@@ -208,17 +207,15 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static double timeD, unscaledTimeD;
+        internal static double timeD;
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float time { get { return (float)timeD; } }
-        public static float unscaledTime { get { return (float)unscaledTimeD; } }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
 
         internal static void Reset()
         {
-            timeD = unscaledTimeD = 0;
+            timeD = 0;
             deltaTime = unscaledDeltaTime = 0f;
             frameCount = 0;
             timeScale = 1f;

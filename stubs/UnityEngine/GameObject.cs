@@ -2,7 +2,6 @@
 // list (a Transform first), Find by name or path, SendMessage.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -58,7 +57,7 @@ namespace UnityEngine
             if (type == typeof(RectTransform)) return MakeRect();
             if (type == typeof(Transform)) return tr;
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1 })
                     if (req != null && GetComponent(req) == null) AddComponent(req);
             Component c = AddRaw(type);
             Cloner.InitSerialized(c);
@@ -101,7 +100,6 @@ namespace UnityEngine
             foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
@@ -139,8 +137,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         // Calls the named method on every MonoBehaviour of the object, passing the value if it takes one.
         public void SendMessage(string methodName, object value = null)

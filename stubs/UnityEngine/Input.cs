@@ -1,5 +1,5 @@
 // Stand-in for the engine's Input, Touch and Screen. Nothing is read from a device: the host or a test sets the
-// pointer, touches and keys (SetPointer, SetTouches, ClearTouches, SetKey); BeginFrame, called by the frame driver,
+// pointer and touches (SetPointer, SetTouches, ClearTouches); BeginFrame, called by the frame driver,
 // turns what was set since the last frame into this frame's state and its Down/Up edges.
 using System.Collections.Generic;
 
@@ -17,12 +17,6 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319,
-    }
-
     public static class Input
     {
         // Touching any static state runs this first, so EngineLoop.Reset also resets it.
@@ -35,11 +29,6 @@ namespace UnityEngine
         static readonly Queue<Pending> pending = new Queue<Pending>();
         static PointerState cur, prev;
         static Touch[] curTouches = new Touch[0];
-        static readonly HashSet<KeyCode> keysSet = new HashSet<KeyCode>(), keysNow = new HashSet<KeyCode>(), keysPrev = new HashSet<KeyCode>();
-
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported => true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
 
         // ---- stand-in setters (host and tests) ----
 
@@ -51,26 +40,18 @@ namespace UnityEngine
         }
 
         // Queues the touches of one frame. A phase left at Began for a finger already down becomes Moved or
-        // Stationary; a zero deltaPosition is computed from the same finger's last position. With
-        // simulateMouseWithTouches the first touch also drives the pointer, as on a device.
+        // Stationary; a zero deltaPosition is computed from the same finger's last position. The first touch
+        // also drives the pointer, as on a device.
         public static void SetTouches(params Touch[] touches)
         {
             var p = new Pending { touches = (Touch[])touches.Clone() };
-            if (simulateMouseWithTouches)
-            {
-                p.pointerSet = true;
-                p.pointer.pos = touches.Length > 0 ? touches[0].position : LastQueuedPointer().pos;
-                p.pointer.down = touches.Length > 0 && touches[0].phase != TouchPhase.Ended && touches[0].phase != TouchPhase.Canceled;
-            }
+            p.pointerSet = true;
+            p.pointer.pos = touches.Length > 0 ? touches[0].position : LastQueuedPointer().pos;
+            p.pointer.down = touches.Length > 0 && touches[0].phase != TouchPhase.Ended && touches[0].phase != TouchPhase.Canceled;
             pending.Enqueue(p);
         }
 
         public static void ClearTouches() => SetTouches();
-
-        public static void SetKey(KeyCode key, bool down)
-        {
-            if (down) keysSet.Add(key); else keysSet.Remove(key);
-        }
 
         static PointerState LastQueuedPointer()
         {
@@ -128,11 +109,6 @@ namespace UnityEngine
                 next[i] = t;
             }
             curTouches = next;
-
-            keysPrev.Clear();
-            keysPrev.UnionWith(keysNow);
-            keysNow.Clear();
-            keysNow.UnionWith(keysSet);
         }
 
         internal static void ResetState()
@@ -140,9 +116,6 @@ namespace UnityEngine
             pending.Clear();
             cur = prev = default;
             curTouches = new Touch[0];
-            keysSet.Clear(); keysNow.Clear(); keysPrev.Clear();
-            multiTouchEnabled = true;
-            simulateMouseWithTouches = true;
         }
 
         // ---- the engine's members ----
@@ -150,40 +123,14 @@ namespace UnityEngine
         public static Vector3 mousePosition => new Vector3(cur.pos.x, cur.pos.y, 0f);
         public static bool GetMouseButton(int button) => button == 0 && cur.down;
         public static bool GetMouseButtonDown(int button) => button == 0 && cur.down && !prev.down;
-        public static bool GetMouseButtonUp(int button) => button == 0 && !cur.down && prev.down;
 
-        public static int touchCount => multiTouchEnabled ? curTouches.Length : System.Math.Min(1, curTouches.Length);
+        public static int touchCount => curTouches.Length;
         public static Touch GetTouch(int index)
         {
             if (index < 0 || index >= touchCount) throw new System.ArgumentException("Index out of bounds.");
             return curTouches[index];
         }
-        public static Touch[] touches
-        {
-            get
-            {
-                var a = new Touch[touchCount];
-                System.Array.Copy(curTouches, a, a.Length);
-                return a;
-            }
-        }
-
-        public static bool GetKey(KeyCode key) => keysNow.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => keysNow.Contains(key) && !keysPrev.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => !keysNow.Contains(key) && keysPrev.Contains(key);
-        public static bool anyKey => keysNow.Count > 0 || cur.down;
-        public static bool anyKeyDown
-        {
-            get
-            {
-                if (GetMouseButtonDown(0)) return true;
-                foreach (KeyCode k in keysNow) if (!keysPrev.Contains(k)) return true;
-                return false;
-            }
-        }
     }
-
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
 
     public static class Screen
     {
@@ -193,18 +140,12 @@ namespace UnityEngine
         // Stand-in: the size is settable by the host or a test (default a 2048x1536 tablet).
         public static int width { get; set; } = 2048;
         public static int height { get; set; } = 1536;
-        public static float dpi { get; set; } = 264f;
-        public static bool fullScreen { get; set; } = true;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static int sleepTimeout { get; set; } = -2;
 
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-        public static void SetResolution(int w, int h, bool full, int preferredRefreshRate) => SetResolution(w, h, full);
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
 
         internal static void ResetState()
         {
-            width = 2048; height = 1536; dpi = 264f; fullScreen = true;
-            orientation = ScreenOrientation.LandscapeLeft; sleepTimeout = -2;
+            width = 2048; height = 1536;
         }
     }
 }
