@@ -44,18 +44,10 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         readonly string m_Name;
-        readonly float m_NormalizedTime, m_Length;
 
-        internal AnimatorStateInfo(string name, float normalizedTime, float length)
-        {
-            m_Name = name; m_NormalizedTime = normalizedTime; m_Length = length;
-        }
+        internal AnimatorStateInfo(string name) { m_Name = name; }
 
         public bool IsName(string name) { return name == m_Name || name == "Base Layer." + m_Name; }
-        public int shortNameHash { get { return Animator.StringToHash(m_Name ?? ""); } }
-        public int fullPathHash { get { return Animator.StringToHash("Base Layer." + m_Name); } }
-        public float normalizedTime { get { return m_NormalizedTime; } }
-        public float length { get { return m_Length; } }
     }
 
     public class Animator : Behaviour
@@ -94,12 +86,7 @@ namespace UnityEngine
 
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
         public void SetInteger(int id, int value) { m_Values[id] = value; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-        public int GetInteger(int id) { return (int)GetFloat(id); }
 
-        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
-        public void SetFloat(int id, float value) { m_Values[id] = value; }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
         public float GetFloat(int id) { float v; return m_Values.TryGetValue(id, out v) ? v : 0f; }
 
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
@@ -134,12 +121,7 @@ namespace UnityEngine
             m_StateTime = normalizedTime * Length(stateName);
         }
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            string s = State;
-            float len = Length(s);
-            return new AnimatorStateInfo(s, m_StateTime / len, len);
-        }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(State); }
 
         bool Holds(RuntimeAnimatorController.Transition t)
         {

@@ -38,7 +38,6 @@ namespace UnityEngine
         }
 
         static readonly int ColorId = Shader.PropertyToID("_Color");
-        static readonly int MainTexId = Shader.PropertyToID("_MainTex");
 
         Shader m_Shader;
         readonly Dictionary<int, object> m_Props = new Dictionary<int, object>();
@@ -58,25 +57,13 @@ namespace UnityEngine
             foreach (KeyValuePair<int, object> kv in source.m_Props) m_Props[kv.Key] = kv.Value;
         }
 
-        public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
         public Color color { get { return GetColor(ColorId); } set { SetColor(ColorId, value); } }
-        public Texture mainTexture { get { return GetTexture(MainTexId); } set { SetTexture(MainTexId, value); } }
-
-        public bool HasProperty(string name) { return HasProperty(Shader.PropertyToID(name)); }
-        public bool HasProperty(int nameID) { return m_Props.ContainsKey(nameID); }
 
         public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
         public Color GetColor(int nameID) { return MaterialPropertyBlock.Get(m_Props, nameID, new Color(0f, 0f, 0f, 0f)); }
         public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
         public void SetColor(int nameID, Color value) { m_Props[nameID] = value; }
 
-        public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
-        public float GetFloat(int nameID) { return MaterialPropertyBlock.Get(m_Props, nameID, 0f); }
-        public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
-        public void SetFloat(int nameID, float value) { m_Props[nameID] = value; }
-
-        public Texture GetTexture(string name) { return GetTexture(Shader.PropertyToID(name)); }
-        public Texture GetTexture(int nameID) { return MaterialPropertyBlock.Get<Texture>(m_Props, nameID, null); }
         public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }
         public void SetTexture(int nameID, Texture value) { m_Props[nameID] = value; }
     }
@@ -103,22 +90,9 @@ namespace UnityEngine
             foreach (KeyValuePair<int, object> kv in src.m_Props) m_Props[kv.Key] = kv.Value;
         }
 
-        public bool isEmpty { get { return m_Props.Count == 0; } }
         public void Clear() { m_Props.Clear(); }
-
-        public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
-        public void SetColor(int nameID, Color value) { m_Props[nameID] = value; }
-        public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
-        public Color GetColor(int nameID) { return Get(m_Props, nameID, new Color(0f, 0f, 0f, 0f)); }
-
-        public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
-        public void SetFloat(int nameID, float value) { m_Props[nameID] = value; }
-        public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
-        public float GetFloat(int nameID) { return Get(m_Props, nameID, 0f); }
 
         public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }
         public void SetTexture(int nameID, Texture value) { m_Props[nameID] = value; }
-        public Texture GetTexture(string name) { return GetTexture(Shader.PropertyToID(name)); }
-        public Texture GetTexture(int nameID) { return Get<Texture>(m_Props, nameID, null); }
     }
 }

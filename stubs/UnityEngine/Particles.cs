@@ -7,7 +7,6 @@
 namespace UnityEngine
 {
     public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
-    public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
 
     [RequireComponent(typeof(ParticleSystemRenderer))]
     public class ParticleSystem : Component
@@ -32,9 +31,6 @@ namespace UnityEngine
         public EmissionModule emission { get { return new EmissionModule(this); } }
 
         public bool isPlaying { get { return m_Playing; } }
-        public bool isEmitting { get { return m_Playing && m_Emitting; } }
-        public bool isStopped { get { return !m_Playing; } }
-        public float time { get { return m_Time; } }
 
         ParticleSystem[] Systems(bool withChildren)
         {
@@ -99,18 +95,15 @@ namespace UnityEngine
             public bool loop { get { return m_PS.m_Loop; } set { m_PS.m_Loop = value; } }
             public bool playOnAwake { get { return m_PS.m_PlayOnAwake; } set { m_PS.m_PlayOnAwake = value; } }
             public MinMaxCurve startLifetime { get { return m_PS.m_StartLifetime; } set { m_PS.m_StartLifetime = value; } }
-            public MinMaxCurve startSpeed { get { return m_PS.m_StartSpeed; } set { m_PS.m_StartSpeed = value; } }
             public MinMaxGradient startColor { get { return m_PS.m_StartColor; } set { m_PS.m_StartColor = value; } }
 
-            // For constant curves the multiplier is the constant (both constants scale together).
+            // For constant curves the multiplier is the constant.
             public float startSpeedMultiplier
             {
                 get { return m_PS.m_StartSpeed.constantMax; }
                 set
                 {
                     MinMaxCurve c = m_PS.m_StartSpeed;
-                    if (c.mode == ParticleSystemCurveMode.TwoConstants && c.constantMax != 0f)
-                        c.constantMin *= value / c.constantMax;
                     c.constantMax = value;
                     m_PS.m_StartSpeed = c;
                 }
@@ -126,17 +119,12 @@ namespace UnityEngine
             public MinMaxCurve rateOverTime { get { return m_PS.m_RateOverTime; } set { m_PS.m_RateOverTime = value; } }
         }
 
-        // Constant or two-constant curves only.
+        // Constant curves only.
         public struct MinMaxCurve
         {
-            public ParticleSystemCurveMode mode;
-            public float constantMin;
             public float constantMax;
 
-            public MinMaxCurve(float constant) { mode = ParticleSystemCurveMode.Constant; constantMin = constantMax = constant; }
-            public MinMaxCurve(float min, float max) { mode = ParticleSystemCurveMode.TwoConstants; constantMin = min; constantMax = max; }
-
-            public float constant { get { return constantMax; } set { constantMin = constantMax = value; } }
+            public MinMaxCurve(float constant) { constantMax = constant; }
 
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }

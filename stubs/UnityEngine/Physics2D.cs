@@ -37,8 +37,6 @@ namespace UnityEngine
 
         internal bool Live => this != null && isActiveAndEnabled;
 
-        public bool IsTouching(Collider2D other) => other != null && other != this && other.Live && Live && Physics2D.Touching(this, other);
-
         public bool IsTouchingLayers(int layerMask = -1)
         {
             if (!Live) return false;
@@ -118,8 +116,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector2[] GetPath(int index) => (Vector2[])paths[index].Clone();
-
         public void SetPath(int index, Vector2[] points)
         {
             if (index >= paths.Length) pathCount = index + 1;
@@ -127,13 +123,6 @@ namespace UnityEngine
             var p = (Vector2[][])paths.Clone();
             p[index] = (Vector2[])points.Clone();
             paths = p;
-        }
-
-        public int GetTotalPointCount()
-        {
-            int n = 0;
-            foreach (var p in paths) n += p.Length;
-            return n;
         }
 
         // Even-odd rule over all paths, so a path inside another is a hole.
@@ -158,20 +147,10 @@ namespace UnityEngine
         }
     }
 
-    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
         public float gravityScale = 1f;
-        public bool simulated = true;
-        public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
-
-        public bool isKinematic
-        {
-            get => bodyType == RigidbodyType2D.Kinematic;
-            set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic;
-        }
 
         public Vector2 position
         {
@@ -179,7 +158,7 @@ namespace UnityEngine
             set => transform.position = new Vector3(value.x, value.y, transform.position.z);
         }
 
-        internal bool Live => this != null && simulated && gameObject.activeInHierarchy;
+        internal bool Live => this != null && gameObject.activeInHierarchy;
     }
 
     public static class Physics2D
@@ -191,8 +170,6 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 
         public static Vector2 gravity = new Vector2(0f, -9.81f);
-        public static bool queriesHitTriggers = true;
-        public static bool autoSimulation = true;
         public static float defaultContactOffset = 0.01f;
 
         // Enabled colliders on active objects, in the order FindObjectsOfType gives them.
@@ -224,14 +201,14 @@ namespace UnityEngine
 
         // ---- rigid bodies ----
 
-        // Moves dynamic and kinematic bodies by their velocity (dynamic ones also fall by gravity), then pushes each
-        // dynamic body out of the solid colliders it entered, one axis at a time, stopping its speed on that axis.
-        // A dynamic body that walks into another dynamic body pushes it along, unless that one is blocked.
+        // Moves the bodies by their velocity (they also fall by gravity), then pushes each body out of the solid
+        // colliders it entered, one axis at a time, stopping its speed on that axis.
+        // A body that walks into another body pushes it along, unless that one is blocked.
         public static bool Simulate(float step)
         {
             if (step <= 0f) return false;
             var bodies = new List<Rigidbody2D>();
-            foreach (Rigidbody2D rb in Object.FindObjectsOfType<Rigidbody2D>()) if (rb.Live && rb.bodyType != RigidbodyType2D.Static) bodies.Add(rb);
+            foreach (Rigidbody2D rb in Object.FindObjectsOfType<Rigidbody2D>()) if (rb.Live) bodies.Add(rb);
             if (bodies.Count == 0) return false;
             List<Collider2D> solids = AllColliders().FindAll(c => !c.isTrigger);
             var owner = new Dictionary<Collider2D, Rigidbody2D>();
@@ -239,11 +216,6 @@ namespace UnityEngine
 
             foreach (Rigidbody2D rb in bodies)
             {
-                if (rb.bodyType == RigidbodyType2D.Kinematic)
-                {
-                    rb.position += rb.velocity * step;
-                    continue;
-                }
                 rb.velocity += gravity * (rb.gravityScale * step);
                 for (int axis = 1; axis >= 0; axis--)   // vertical first, so a body resting on floor tiles slides over their seams
                 {
@@ -289,7 +261,7 @@ namespace UnityEngine
                     if (other == rb || (pusher != null && other == pusher)) continue;
                     float pen = Penetration(mine.bounds, c.bounds, axis);
                     if (pen == 0f) continue;
-                    if (pusher == null && other != null && other.bodyType == RigidbodyType2D.Dynamic && other.Live)
+                    if (pusher == null && other != null && other.Live)
                     {
                         // shove the other body ahead, let it be blocked by what is behind it, then give way the rest
                         Vector2 shove = Vector2.zero;
@@ -319,12 +291,12 @@ namespace UnityEngine
 
         static HashSet<Pair> touchingPairs = new HashSet<Pair>();
 
-        // Frame hook: steps the bodies by Time.deltaTime (when autoSimulation), then sends OnTriggerEnter2D /
+        // Frame hook: steps the bodies by Time.deltaTime, then sends OnTriggerEnter2D /
         // OnTriggerStay2D / OnTriggerExit2D(Collider2D other) to both objects of each pair of overlapping colliders
         // where one is a trigger and at least one belongs to a simulated Rigidbody2D (as the engine requires).
         internal static void SendTriggerEvents()
         {
-            if (autoSimulation) Simulate(Time.deltaTime);
+            Simulate(Time.deltaTime);
             List<Collider2D> all = AllColliders();
             var rbs = new Rigidbody2D[all.Count];
             for (int i = 0; i < all.Count; i++) { Rigidbody2D rb = all[i].attachedRigidbody; rbs[i] = rb != null && rb.Live ? rb : null; }
@@ -381,7 +353,7 @@ namespace UnityEngine
                 foreach (Collider2D c in all)
                 {
                     int bit = 1 << c.gameObject.layer;
-                    if ((cam.cullingMask & bit & DefaultRaycastLayers) == 0 || (c.isTrigger && !queriesHitTriggers)) continue;
+                    if ((cam.cullingMask & bit & DefaultRaycastLayers) == 0) continue;
                     if (!cam.ScreenPointOnPlane(screen, c.transform.position.z, out Vector3 w, out float dist)) continue;
                     if (!c.OverlapPoint(w)) continue;
                     if (best == null || dist <= bestDist) { best = c; bestDist = dist; }
@@ -432,8 +404,6 @@ namespace UnityEngine
             hoverObj = downObj = null;
             touchingPairs = new HashSet<Pair>();
             gravity = new Vector2(0f, -9.81f);
-            queriesHitTriggers = true;
-            autoSimulation = true;
         }
     }
 }

@@ -2,35 +2,21 @@
 // Texture2D.LoadImage reads the size from a PNG (IHDR) or JPEG (SOF) header.
 namespace UnityEngine
 {
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, ETC_RGB4 = 34, ETC2_RGBA8 = 47 }
-
     public class Texture : Object
     {
         protected int m_Width, m_Height;
-        FilterMode m_FilterMode = FilterMode.Bilinear;
-        TextureWrapMode m_WrapMode = TextureWrapMode.Repeat;
 
         public virtual int width { get { return m_Width; } set { m_Width = value; } }
         public virtual int height { get { return m_Height; } set { m_Height = value; } }
-        public FilterMode filterMode { get { return m_FilterMode; } set { m_FilterMode = value; } }
-        public TextureWrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
     }
 
     public class Texture2D : Texture
     {
-        TextureFormat m_Format;
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        public Texture2D(int width, int height)
         {
             name = "";
-            m_Width = width; m_Height = height; m_Format = textureFormat;
+            m_Width = width; m_Height = height;
         }
-
-        public TextureFormat format { get { return m_Format; } }
 
         // Takes the size of a PNG or JPEG image. On data that is neither, the texture becomes the
         // engine's 8x8 placeholder and false is returned.
@@ -43,7 +29,6 @@ namespace UnityEngine
                 return false;
             }
             m_Width = w; m_Height = h;
-            m_Format = TextureFormat.RGBA32;
             return true;
         }
 
@@ -111,10 +96,6 @@ namespace UnityEngine
         }
 
         public Texture2D texture { get { return m_Texture; } }
-        public Rect rect { get { return m_Rect; } }
-        public Rect textureRect { get { return m_Rect; } }
-        public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
-        public Vector2 pivot { get { return new Vector2(m_Pivot.x * m_Rect.width, m_Pivot.y * m_Rect.height); } }
 
         public Bounds bounds
         {
