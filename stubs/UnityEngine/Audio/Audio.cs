@@ -6,36 +6,28 @@ using UnityEngine.Audio;
 
 namespace UnityEngine
 {
-    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
-
     public sealed class AudioClip : Object
     {
-        int m_Samples, m_Channels, m_Frequency;
-        AudioDataLoadState m_LoadState = AudioDataLoadState.Loaded;
+        int m_Samples, m_Frequency;
 
         AudioClip() { }
 
         // The engine's factory for clips made in code; the stand-in keeps only the sizes.
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+            return new AudioClip { name = name, m_Samples = lengthSamples, m_Frequency = frequency };
         }
 
         public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
-        public int samples { get { return m_Samples; } }
-        public int channels { get { return m_Channels; } }
-        public int frequency { get { return m_Frequency; } }
-        public AudioDataLoadState loadState { get { return m_LoadState; } }
 
-        public bool LoadAudioData() { m_LoadState = AudioDataLoadState.Loaded; return true; }
-        public bool UnloadAudioData() { m_LoadState = AudioDataLoadState.Unloaded; return true; }
+        public bool UnloadAudioData() { return true; }
     }
 
     public class AudioSource : Behaviour
     {
         AudioClip m_Clip;
         AudioMixerGroup m_Output;
-        bool m_Loop, m_Mute, m_PlayOnAwake = true;
+        bool m_Loop, m_PlayOnAwake = true;
         float m_Volume = 1f, m_Pitch = 1f;
         int m_Priority = 128;
         [System.NonSerialized] bool m_Playing, m_Paused;   // run state, not copied by Instantiate
@@ -44,13 +36,11 @@ namespace UnityEngine
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
         public AudioMixerGroup outputAudioMixerGroup { get { return m_Output; } set { m_Output = value; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public bool mute { get { return m_Mute; } set { m_Mute = value; } }
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
         public int priority { get { return m_Priority; } set { m_Priority = value; } }
         public bool isPlaying { get { return m_Playing; } }
-        public float time { get { return m_Time; } set { m_Time = Mathf.Max(0f, value); } }
 
         public void Play()
         {

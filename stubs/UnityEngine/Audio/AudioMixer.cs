@@ -18,10 +18,6 @@ namespace UnityEngine.Audio
 
     public class AudioMixerGroup : Object
     {
-        readonly AudioMixer m_Mixer;
-
-        public AudioMixerGroup(AudioMixer mixer, string name) { m_Mixer = mixer; this.name = name; }
-
-        public AudioMixer audioMixer { get { return m_Mixer; } }
+        public AudioMixerGroup(AudioMixer mixer, string name) { this.name = name; }
     }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine.Events
 
         internal void Add(Delegate call) { m_Calls.Add(call); }
         internal void Remove(Delegate call) { m_Calls.RemoveAll(d => d.Equals(call)); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
 
         // As in the engine, a listener whose target object has been destroyed is skipped.
         internal static bool Live(Delegate d) { Object o = d.Target as Object; return ReferenceEquals(o, null) || o != null; }
@@ -38,7 +37,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
         public void Invoke(T0 arg0)
         {
