@@ -1,13 +1,11 @@
 // Stand-in for the page-flipping book's AutoFlip component: FlipRightPage turns the right-hand
-// page over PageFlipTime seconds; isFlipping stays true meanwhile and currentPage then moves on
-// by one spread (two pages).
+// page over PageFlipTime seconds; isFlipping stays true meanwhile.
 using UnityEngine;
 
 public class AutoFlip : MonoBehaviour
 {
     public float PageFlipTime = 1f;
     public bool isFlipping;
-    public int currentPage;
 
     float fliptime;
 
@@ -22,9 +20,6 @@ public class AutoFlip : MonoBehaviour
     {
         if (!isFlipping) return;
         fliptime += Time.deltaTime;
-        if (fliptime >= PageFlipTime) {
-            isFlipping = false;
-            currentPage += 2;
-        }
+        if (fliptime >= PageFlipTime) isFlipping = false;
     }
 }

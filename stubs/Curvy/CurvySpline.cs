@@ -40,15 +40,6 @@ namespace FluffyUnderware.Curvy
             }
         }
 
-        public float Length
-        {
-            get {
-                float l = 0f;
-                foreach (CurvySplineSegment s in Segments) l += s.Length;
-                return l;
-            }
-        }
-
         // tf 0..1 over the whole spline, each segment taking an equal share.
         public Vector3 Interpolate(float tf)
         {

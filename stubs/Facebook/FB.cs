@@ -9,15 +9,11 @@ using UnityEngine;
 
 namespace Facebook.Unity
 {
-    public delegate void InitDelegate();
-    public delegate void HideUnityDelegate(bool isUnityShown);
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
     public interface IResult
     {
-        string Error { get; }
         bool Cancelled { get; }
-        string RawResult { get; }
     }
     public interface ILoginResult : IResult { }
     public interface IShareResult : IResult { }
@@ -25,9 +21,7 @@ namespace Facebook.Unity
 
     class Result : ILoginResult, IShareResult, IAppRequestResult
     {
-        public string Error { get; set; }
         public bool Cancelled { get; set; }
-        public string RawResult { get; set; }
     }
 
     public static class FB
@@ -40,18 +34,17 @@ namespace Facebook.Unity
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get { return user != null; } }
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        public static void Init()
         {
             IsInitialized = true;
-            if (onInitComplete != null) Answer(() => onInitComplete());
         }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
             string name = Environment.UserName;
             Result r = new Result();
-            if (string.IsNullOrEmpty(name)) { r.Cancelled = true; r.Error = "no local account"; }
-            else { user = name; r.RawResult = "{\"user_id\":\"" + name + "\"}"; Debug.Log("FB: signed in as " + name); }
+            if (string.IsNullOrEmpty(name)) r.Cancelled = true;
+            else { user = name; Debug.Log("FB: signed in as " + name); }
             if (callback != null) Answer(() => callback(r));
         }
 

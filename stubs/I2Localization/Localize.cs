@@ -1,8 +1,7 @@
 // Stand-in for I2 Localization's Localize component: shows its term's translation in the text
-// component on its GameObject (TextMesh Pro text or UI Text), or the term itself when there is no
+// component on its GameObject (TextMesh Pro text), or the term itself when there is no
 // translation. It relocalizes when the term is set, when enabled, and when the language changes.
 using UnityEngine;
-using UnityEngine.UI;
 using TMPro;
 
 namespace I2.Loc
@@ -30,9 +29,7 @@ namespace I2.Loc
             if (string.IsNullOrEmpty(mTerm)) return;
             string s = LocalizationManager.GetTranslation(mTerm) ?? mTerm;
             TMP_Text tmp = GetComponent<TMP_Text>();
-            if (tmp != null) { tmp.text = s; return; }
-            Text txt = GetComponent<Text>();
-            if (txt != null) txt.text = s;
+            if (tmp != null) tmp.text = s;
         }
     }
 }

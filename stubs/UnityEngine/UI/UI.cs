@@ -45,13 +45,6 @@ namespace UnityEngine.UI
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
 
-    public class Text : MaskableGraphic
-    {
-        string m_Text = "";
-
-        public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-    }
-
     public class Selectable : UIBehaviour
     {
         // Interactable unless a CanvasGroup on this object or above says otherwise.
