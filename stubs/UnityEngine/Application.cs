@@ -1,5 +1,5 @@
 // Stand-in for the engine: Application (paths settable by the host and tests; OpenURL is recorded and
-// printed, never opened; Quit only raises a flag and an event) and Debug, which prints to the console.
+// printed, never opened; Quit only raises a flag) and Debug, which prints to the console.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,7 +22,6 @@ namespace UnityEngine
 
         public static readonly List<string> openedURLs = new List<string>();
         public static bool quitRequested;
-        public static event Action Quitting;
 
         public static void OpenURL(string url)
         {
@@ -33,14 +32,12 @@ namespace UnityEngine
         public static void Quit()
         {
             quitRequested = true;
-            Quitting?.Invoke();
         }
 
         internal static void ResetState()
         {
             openedURLs.Clear();
             quitRequested = false;
-            Quitting = null;
         }
     }
 

@@ -12,8 +12,6 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -95,17 +93,12 @@ namespace UnityEngine
             for (int i = 0; i < next.Length; i++)
             {
                 Touch t = next[i];
-                bool found = false;
                 foreach (Touch p in last)
                 {
                     if (p.fingerId != t.fingerId || p.phase == TouchPhase.Ended || p.phase == TouchPhase.Canceled) continue;
-                    found = true;
                     if (t.deltaPosition == Vector2.zero) t.deltaPosition = t.position - p.position;
                     if (t.phase == TouchPhase.Began) t.phase = t.deltaPosition == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
-                    if (t.tapCount == 0) t.tapCount = p.tapCount;
                 }
-                if (!found && t.tapCount == 0) t.tapCount = 1;
-                if (t.deltaTime == 0f) t.deltaTime = Time.deltaTime;
                 next[i] = t;
             }
             curTouches = next;

@@ -293,7 +293,7 @@ namespace UnityEngine
 
         // Frame hook: steps the bodies by Time.deltaTime, then sends OnTriggerEnter2D /
         // OnTriggerStay2D / OnTriggerExit2D(Collider2D other) to both objects of each pair of overlapping colliders
-        // where one is a trigger and at least one belongs to a simulated Rigidbody2D (as the engine requires).
+        // where one is a trigger and at least one belongs to an active Rigidbody2D (as the engine requires).
         internal static void SendTriggerEvents()
         {
             Simulate(Time.deltaTime);
