@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 using Game;
@@ -124,8 +125,8 @@ public class CLO : MonoBehaviour
         foreach (XmlNode childnp in pointsnl)
         {
             attributes = childnp.Attributes;
-            float x = float.Parse(attributes["x"].Value);
-            float y = float.Parse(attributes["y"].Value);
+            float x = float.Parse(attributes["x"].Value, CultureInfo.InvariantCulture);
+            float y = float.Parse(attributes["y"].Value, CultureInfo.InvariantCulture);
             points.Add(new Vector2(x, y));
         }
         pc2d.SetPath(0, points.ToArray());
@@ -140,8 +141,8 @@ public class CLO : MonoBehaviour
         Vector2[] points = pc2d.points;
         foreach (Vector2 point in points)
         {
-            atv[0] = point.x.ToString();
-            atv[1] = point.y.ToString();
+            atv[0] = point.x.ToString(CultureInfo.InvariantCulture);
+            atv[1] = point.y.ToString(CultureInfo.InvariantCulture);
             XmlElement child = fileManager.createXMLElement(doc, "Point", string.Empty, atn, atv);
             barElement.AppendChild(child);
         }
