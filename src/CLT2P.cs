@@ -122,6 +122,7 @@ public class CLT2P : MonoBehaviour {
 
 	void OnMouseUp() {
 		if (dragged) {
+            dragged = false;
             if ((targetPos - Pos).sqrMagnitude <= TOLERANCESQ) {
                 Pos += offsetDrag;
                 ApplyPos();
