@@ -65,6 +65,7 @@ public class DKSpline : MonoBehaviour
         this.TotalTime = ttime;
         this.local = localpos;
         this.autodestroy = autodestruct;
+        this.linear = linear;
 
         if (normalize)
         {
@@ -86,6 +87,7 @@ public class DKSpline : MonoBehaviour
 
         numsegments = numpoints - 1;
         times = new float[numsegments];
+        totallength = 0;
         for (int i = 0; i < numsegments; i++)
         {
             totallength += Vector3.Distance(nodes[i + 1, 0], nodes[i, 0]);
@@ -98,6 +100,8 @@ public class DKSpline : MonoBehaviour
     public void Animate()
     {
         segmenttimer = 0;
+        cursegment = 0;
+        completed = false;
         phase = 0;
     }
 
