@@ -236,6 +236,11 @@ public class DKSprite : MonoBehaviour
     }
     public bool SetSprite(string sname)
     {
+        if (!SM.SpriteDefs.ContainsKey(sname))
+        {
+            Debug.Log("DKSprite.SetSprite called with false parameter " + sname);
+            return false;
+        }
         SM.SprRefCnt[SID]--;
         m_SpriteName = sname;
         SID.name = sname;
@@ -422,6 +427,7 @@ public class DKSprite : MonoBehaviour
 
     public void Fade(float start, float end, float duration, SAEB saeb)
     {
+        m_fadinglist = false;
         m_FadeStart = start;
         m_FadeEnd = end;
         m_FadeDuration = duration;
@@ -548,7 +554,7 @@ public class DKSprite : MonoBehaviour
                     m_AnimEnd = temp;
                     m_AnimDeltaFrame = -m_AnimDeltaFrame;
                     m_AnimSAEB = SAEB.SAEB_STOP;
-                    AnimSetFrame(m_AnimEnd);
+                    AnimSetFrame(m_AnimStart);
                     m_AnimCurTime = 0;
                     fin = false;
                 }
