@@ -94,6 +94,11 @@ public class FX_PhotoSilhouette : MonoBehaviour
     psTrailRight.Play();
     psTrailBottom.Play();
 
+    leftdone = false;
+    topdone = false;
+    rightdone = false;
+    bottomdone = false;
+    trailsleft = 4;
     phase = 0;
   }
 }
