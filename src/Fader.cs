@@ -169,7 +169,7 @@ public class Fader : MonoBehaviour
 
   public void FadeInFromCurrent(float dur, FadeMode fm, SAEB saeb, float delay = 0f)
   {
-    // curAlpha holds the last value interpolated in LateUpdate, not the end alpha written on a
+    // curAlpha holds the last alpha written to all objects, including the end alpha written on a
     // fade's final frame.
     Fade(curAlpha, 1f, dur, fm, saeb, delay);
   }
@@ -241,6 +241,7 @@ public class Fader : MonoBehaviour
 
   public void SetAlphas(float alpha)
   {
+    curAlpha = alpha;
     for (int i = 0; i < numobjs; i++) {
       SetAlpha(i, alpha);
     }
