@@ -542,6 +542,8 @@ namespace Game {
                 BlockUI(false);
                 Level.Instance.DecSaveBlockCnt();
                 Level.Instance.LevelCompleted();
+            } else {
+                AIOGoHome();
             }
         }
 
