@@ -488,7 +488,7 @@ namespace Game
 				yield return null;
 			}
 
-			ioStick.APCI.transform.position = srStick.transform.position + srStick.transform.TransformDirection(srStick.transform.up) * SLEN / 2;
+			ioStick.APCI.transform.position = srStick.transform.position + srStick.transform.up * SLEN / 2;
 			ioStick.EnablePCIs();
 			srStick.enabled = false;
 
