@@ -216,7 +216,7 @@ namespace Game {
 
 		public void MouseLanded(CLT3_MouseFlying mf) {
 			FlyingMice.Remove(mf);
-			Destroy(mf);
+			Destroy(mf.gameObject);
 			UpdateMeter((float) (numcollected - FlyingMice.Count) / 25);
 		}
 
