@@ -197,6 +197,9 @@ namespace Game
                 return;
             }
 
+            if (rndclicktimer >= 0.0f)
+                rndclicktimer -= GC.dt;
+
             HandleZoom();
         }
 
