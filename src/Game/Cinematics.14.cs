@@ -350,6 +350,7 @@ namespace Game
 				yield return null;
 			}
 			chKate.ShutUp();
+			yield return new WaitForSeconds(0.2f);
 			
 			chMorty.SetPose(1);
 			chKate.SetPose(3);
