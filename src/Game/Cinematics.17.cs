@@ -610,6 +610,7 @@ public partial class Cinematics : MonoBehaviour {
 		chKate.Hide();
 		chBellydancer.Hide();
 		chThug.Hide();
+		chMorty.Show();
 		aaCave.Activate();
 		AS1.gameObject.SetActive(true);
 
