@@ -97,7 +97,7 @@ namespace Game
         }
         void DoPlay(bool flipx = false)
         {
-            if ((duration == 0) || (sps == 0) || (numframes == 0) || (sr == null))
+            if ((duration == 0) || (sps == 0) || (spFrames.Length == 0) || (sr == null))
             {
                 Debug.LogError("DKAC " + this.name + "has some zero values or sr==null!");
                 return;
