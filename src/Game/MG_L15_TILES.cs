@@ -124,12 +124,18 @@ namespace Game
 		}
 		public void OnTileMouseDown(int t)
 		{
+			if (tileplaced[t]){
+				draggingtile = -1;
+				return;
+			}
 			draggingtile = t;
 			clTiles[t].GetComponent<SpriteRenderer>().sortingOrder = 1100+t;
 			dragoffset = clTiles[t].transform.position - GC.Instance.UpdateMPosW();
 		}
 		public void OnTileMouseUp(int t)
 		{
+			if (draggingtile < 0)
+				return;
 			Vector3 mposw = ABoard.InverseTransformPoint(GC.mposw+dragoffset);
 			if ((mposw-tBoardPos[draggingtile]).magnitude <= TOLERANCE){
 				// Place the tile at board
@@ -149,6 +155,8 @@ namespace Game
 		}
 		public void OnTileMouseDrag()
 		{
+			if (draggingtile < 0)
+				return;
 			clTiles[draggingtile].transform.position = GC.Instance.UpdateMPosW()+dragoffset;
 		}
 		private bool CheckForCompletion()
