@@ -190,8 +190,10 @@ namespace Game
 
 		IEnumerator MGSkip()
 		{
+			phase = 0;
 			Actions.RemoveIO("FLYNET", 0.5f);
 			fc.Stop();
+			asFly.Stop();
 			srFly.gameObject.SetActive(false);
 
 			yield return new WaitForSeconds(0.5f);
