@@ -131,7 +131,7 @@ namespace Game
                 {
                     OnClickRing(ci);
                     while(!active) yield return null;
-                    Actions.BlockUI(false);
+                    Actions.BlockUI(true);
                     yield return new WaitForSeconds(0.3f);
                 }
                 ci++;
