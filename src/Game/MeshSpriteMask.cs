@@ -29,6 +29,8 @@ namespace Game
 
         public void CreateMesh()
         {
+            vertices2D.Clear();
+            trilist.Clear();
             pc2ds = APC2Ds.GetComponentsInChildren<PolygonCollider2D>(true);
             numpolys = pc2ds.Length;
             polys = new polygon_geometry.Polygon[numpolys];
