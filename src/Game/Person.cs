@@ -128,7 +128,7 @@ namespace Game
             string    clip = "Move" + dir;
 
             dka.Play(clip);
-            mover.MoveTo(Waypoints[curWaypoint++].localPosition, completed, Mover.MoveMode.MM_LINEAR, SAEB.SAEB_STOP, 0f);
+            mover.MoveTo(Waypoints[curWaypoint++].localPosition, completed, mode, SAEB.SAEB_STOP, 0f);
 
             return completed;
         }
@@ -139,7 +139,7 @@ namespace Game
             float     completed = Mathf.Max(Mathf.Abs(d.x) / MOVESPEED.x, Mathf.Abs(d.y) / MOVESPEED.y) / speedmult;
 
             dka.Play("MoveUSuitcase");
-            mover.MoveTo(Waypoints[curWaypoint++].localPosition, completed, Mover.MoveMode.MM_LINEAR, SAEB.SAEB_STOP, 0f);
+            mover.MoveTo(Waypoints[curWaypoint++].localPosition, completed, mm, SAEB.SAEB_STOP, 0f);
 
             return completed;
         }
@@ -150,7 +150,7 @@ namespace Game
             float     completed = Mathf.Max(Mathf.Abs(d.x) / MOVESPEED.x, Mathf.Abs(d.y) / MOVESPEED.y) / speedmult;
 
             dka.Play("MoveRToolbox");
-            mover.MoveTo(Waypoints[curWaypoint++].localPosition, completed, Mover.MoveMode.MM_LINEAR, SAEB.SAEB_STOP, 0f);
+            mover.MoveTo(Waypoints[curWaypoint++].localPosition, completed, mm, SAEB.SAEB_STOP, 0f);
 
             return completed;
         }
@@ -193,7 +193,7 @@ namespace Game
             string    clip = "Move" + dir + "Sick";
 
             dka.Play(clip);
-            mover.MoveTo(Waypoints[curWaypoint++].localPosition, completed, Mover.MoveMode.MM_LINEAR, SAEB.SAEB_STOP, 0f);
+            mover.MoveTo(Waypoints[curWaypoint++].localPosition, completed, mm, SAEB.SAEB_STOP, 0f);
 
             return completed;
         }
