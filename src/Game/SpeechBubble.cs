@@ -188,6 +188,9 @@ namespace Game
         {
             CTC = ctc;
             fader.SetTransparent();
+            faderTail.SetTransparent();
+            dssBG.Width = width;
+            dssBG.Height = height;
             AdaptToOrientation();
             phase = 9;
         }
@@ -196,7 +199,10 @@ namespace Game
         {
             CTC = ctc;
             fader.SetTransparent();
+            faderTail.SetTransparent();
             loc.Term = msgterm;
+            dssBG.Width = width;
+            dssBG.Height = height;
             AdaptToOrientation();
             phase = 9;
         }
