@@ -26,11 +26,17 @@ namespace Game
 
 		private bool active;
 
+		private Coroutine pump;
+
 		public void Activate()
 		{
 			active = true;
 			fader.gameObject.SetActive(true);
-			StartCoroutine(Pump());
+			if (pump != null)
+			{
+				StopCoroutine(pump);
+			}
+			pump = StartCoroutine(Pump());
 		}
 
 		public void Activate(Vector3 pos, float rotation, bool isp = true)
