@@ -60,6 +60,9 @@ public class LocAnim : MonoBehaviour
 	{
 		if (occasional)
 		{
+			if (playoccasional != null)
+				StopCoroutine(playoccasional);
+			gameObject.SetActive(true);
 			playoccasional = PlayOccasional();
 			StartCoroutine(playoccasional);
 		}
