@@ -16,9 +16,9 @@ public class Mouse : MonoBehaviour
 
     public void NormalizeRotation()
     {
-        while (transform.localEulerAngles.z > 180f)
+        if (transform.localEulerAngles.z > 180f)
             transform.localEulerAngles -= new Vector3(0f, 0f, 360f);
-        while (transform.localEulerAngles.z < -180f)
+        if (transform.localEulerAngles.z < -180f)
             transform.localEulerAngles += new Vector3(0f, 0f, 360f);
     }
 
