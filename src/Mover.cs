@@ -6,6 +6,7 @@ public class Mover : MonoBehaviour
 
     public bool moving = false;
     private int phase = -1; // 0: moving, 10: delaying, 20: paused
+    private int prePausePhase = -1;
     private Vector3 sPos, ePos;
     private float duration, time;
     private float gptimer;
@@ -177,8 +178,12 @@ public class Mover : MonoBehaviour
     public void Pause(bool pause)
     {
         if (pause)
+        {
+            if (phase != 20)
+                prePausePhase = phase;
             phase = 20;
+        }
         else if (phase == 20)
-            phase = 0;
+            phase = prePausePhase;
     }
 }
