@@ -478,8 +478,9 @@ public class PhotoAlbum : MonoBehaviour
             yield return new WaitForSeconds(APPEARGAP);
         }
 
-        while (fPhotos[1][0].fading == true)
-            yield return null;
+        for (int i = 0; i < NUMPHOTOS; i++)
+            while (fPhotos[1][i].fading == true)
+                yield return null;
 
         GC.Instance.fbalbumrevealed = true;
         GC.Instance.SaveGame();
