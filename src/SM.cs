@@ -211,8 +211,9 @@ public class SM {
 		}
 
 		foreach (SpriteID spid in killlist) {
-			// This only forgets the cached Sprite; atlas textures are unloaded by
-			// TexturesContainer.Purge, and only when their own count is at zero.
+			// This forgets the cached Sprite and releases its atlas reference; atlas textures are
+			// unloaded by TexturesContainer.Purge, and only when their own count is at zero.
+			TexturesContainer.Release(Sprites[spid].texture);
 			Sprites.Remove(spid);
 			SprRefCnt.Remove(spid);
 		}
@@ -474,7 +475,7 @@ public class SM {
 				SpriteID id = new SpriteID(sprite.m_SpriteName, sprite.m_Pivot);
 				// This only lowers the count. The cached Sprite survives at zero until Purge, so a
 				// later create with the same name and pivot reuses it.
-				SprRefCnt[id]--;
+				if (SprRefCnt.ContainsKey(id)) SprRefCnt[id]--;
 			} else if (!string.IsNullOrEmpty(sprite.m_TexName)) {
 				TexturesContainer.Release(sprite.m_TexName);
 			}
