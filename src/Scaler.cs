@@ -14,6 +14,8 @@ public class Scaler : MonoBehaviour
 
     private Vector3 eScale = CONSTS.SCALEONE;
     private Vector3 sScale;
+    private Vector3 ppScale;
+    private float ppDuration;
 
     private Vector3 curScale;
 
@@ -64,15 +66,15 @@ public class Scaler : MonoBehaviour
                     }
                     else if (saeb == Game.SAEB.SAEB_PINGPONG1)
                     {
-                        Scale(eScale, sScale, duration, mode, Game.SAEB.SAEB_DISABLE);
+                        Scale(eScale, ppScale, ppDuration, mode, Game.SAEB.SAEB_DISABLE);
                     }
                     else if (saeb == Game.SAEB.SAEB_PINGPONG1STAY)
                     {
-                        Scale(eScale, sScale, duration, mode, Game.SAEB.SAEB_STOP);
+                        Scale(eScale, ppScale, ppDuration, mode, Game.SAEB.SAEB_STOP);
                     }
                     else if (saeb == Game.SAEB.SAEB_PINGPONG)
                     {
-                        Scale(eScale, sScale, duration, mode, Game.SAEB.SAEB_PINGPONG);
+                        Scale(eScale, ppScale, ppDuration, mode, Game.SAEB.SAEB_PINGPONG);
                     }
                     else
                     {
@@ -149,14 +151,21 @@ public class Scaler : MonoBehaviour
     public void Scale(Vector3 ss, Vector3 es, float dur, ScaleMode sm = ScaleMode.SM_LINEAR, Game.SAEB saeb = Game.SAEB.SAEB_STOP, float delay = 0f, float overshoot = 0f)
     {
         sScale = ss;
+        ppScale = ss;
         eScale = es;
         duration = dur;
+        ppDuration = dur;
         osduration = 0f;
         this.saeb = saeb;
 
         mode = sm;
 
         gameObject.SetActive(true);
+        Renderer r = GetComponent<Renderer>();
+        if (r != null)
+        {
+            r.enabled = true;
+        }
 
         time = 0f;
         transform.localScale = ss;
