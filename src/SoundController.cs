@@ -264,6 +264,10 @@ public class SoundController : MonoBehaviour
         {
             foreach (Game.SND snd in pausedlist)
             {
+                if (!Sounds.ContainsKey(snd))
+                {
+                    continue;
+                }
                 if (Sounds[snd].asrc == null)
                 {
                     Debug.Log("SC_PauseAll(F): AudioSource of Sound " + Sounds[snd].name + "is null but the Sound is still in dictionary!");
