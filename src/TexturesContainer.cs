@@ -34,6 +34,11 @@ public class TexturesContainer : MonoBehaviour
             TexRefCnt[texname]++;
             return Textures[texname];
         }
+        if (TextTextures.ContainsKey(texname))
+        {
+            TextTexRefCnt[texname]++;
+            return TextTextures[texname];
+        }
         // load it
         Texture2D tex = null;
         // try to load it as a texture resource
