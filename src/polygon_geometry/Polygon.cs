@@ -85,9 +85,9 @@ namespace polygon_geometry
             float A = PolygonArea();
             Cx /= 6f * A;
             Cy /= 6f * A;
-            // Both coordinates are negated whenever Cx comes out negative, so the returned x is
-            // never negative.
-            if ( Cx < 0f )
+            // Both coordinates are negated when SignedPolygonArea is positive, because the sums
+            // then carry the opposite sign to A.
+            if ( SignedPolygonArea() > 0f )
             {
                 Cx = -Cx;
                 Cy = -Cy;
