@@ -209,6 +209,7 @@ namespace Game
                 OnClickLever(sol[ci++]);
                 while (phase != 0)
                     yield return null;
+                Actions.BlockUI(true);
             }
         }
 
