@@ -162,7 +162,8 @@ namespace Game
 				Actions.BlockUI(false);
 				TileClicked(sol[curind++]);
 				Actions.BlockUI(true);
-				yield return new WaitForSeconds(JUMPDUR+0.1f);
+				while (GC.Instance.blockUI)
+					yield return null;
 				Actions.BlockUI(true);
 			}
 		}
