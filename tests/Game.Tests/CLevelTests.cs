@@ -95,6 +95,25 @@ namespace Game.Tests
             NoErrors();
         }
 
+        // J82: two taps beside the list more than the tolerance (2 s) apart show no penalty.
+        [Fact]
+        public void J82_MissesFarApartShowNoPenalty()
+        {
+            Boot();
+            CLT1Scene(1, 42);
+            EnterCLevel(0);
+            TapTutorial(TS.TS_CLT1);
+            UntilRunning();
+            CLevel cl = CLevel.Instance;
+            GameObject other = cl.RCLOs[0].gameObject;
+            Click(other);
+            Seconds(CONSTS.CLRNDCLICKTOLERANCE + 0.5f);
+            Click(other);
+            Seconds(0.5f);
+            Assert.False(cl.clmsg.bc2d.enabled);
+            NoErrors();
+        }
+
         // J83: the jigsaw: pieces start shuffled on the side places; a dragged piece comes to the
         // top, snaps into its slot within 40 units or goes back to the side areas; all placed win
         // the chapter's photo (and TR_COLLECTALLPHOTOS with all six).
@@ -156,9 +175,12 @@ namespace Game.Tests
             Frames(2);
             Assert.Single(c.AMICE.GetComponentsInChildren<CLT3_Mouse>(), m => m.c2d.enabled);
 
+            int holekids = gc.MF.goMouseHole.transform.childCount;
             CatchMice(1);
             Assert.Equal("25", c.tmptNumMice.text);	// still flying
             Assert.True(Until(() => c.tmptNumMice.text == "24"));
+            Frames(1);
+            Assert.Equal(holekids, gc.MF.goMouseHole.transform.childCount);	// the landed mouse is gone
             Assert.Equal(Mathf.Lerp(mask0.x, 477f, 1f / 25f), gc.MF.tMouseMeterMask.localPosition.x, 2);	// the bottom frame's meter
             Frames(2);
             Assert.Single(c.AMICE.GetComponentsInChildren<CLT3_Mouse>(), m => m.c2d.enabled);

@@ -133,6 +133,28 @@ namespace Game.Tests
             NoErrors();
         }
 
+        // J89 (level 41 intro): the tap that ends Kate's reply does not also end Father's next
+        // line; it shows and waits for its own tap.
+        [Fact]
+        public void J89_LineAfterKatesReplyWaitsForItsTap()
+        {
+            Boot();
+            StoryScene("LevelIntro41", new[] { "CH_KATE", "CH_MORTY", "CH_FATHER" });
+            EnterStory(41);
+            Assert.True(Until(() => GameObject.Find("Chapter Title") != null));
+            Seconds(1f);
+            TapScreen();
+            string[] lines = { "Morty_01", "Kate_01", "Father_01", "Father_02", "Father_03", "Morty_02", "Kate_02" };
+            foreach (string line in lines)
+            {
+                string ch = "CH_" + line.Substring(0, line.IndexOf('_')).ToUpper();
+                Assert.Equal("Bubble/SB_C5L01I_" + line, NextLine(ch));
+                TapScreen();
+            }
+            Assert.Equal("Bubble/SB_C5L01I_Father_04", NextLine("CH_FATHER"));
+            NoErrors();
+        }
+
         // J92: an intro whose level has a saved state goes straight to the level, without the
         // story and without a dim; another level's save does not count.
         [Fact]

@@ -123,6 +123,27 @@ namespace Game.Tests
             NoErrors();
         }
 
+        // J36 (level 9): the wrench dropped on the spare wheel in the trunk close-up (its action
+        // works only in CARSIDE) goes back home.
+        [Fact]
+        public void J36_WrenchOnSpareWheelOutsideCarSideGoesHome()
+        {
+            Boot();
+            Level l = StartLevel(9, ls =>
+            {
+                ls.ObjectToFind("WRENCH", 1).found = true;
+                Zoom z = ls.Zoom("TRUNK", ls.LocDet("TRUNK", new Vector3(300, 0)));
+                ls.LocDet("SPAREWHEEL", new Vector3(0, 0), z.ALD.transform);
+            });
+            Click(l.FindLD("TRUNK").gameObject);
+            Seconds(0.4f);
+            Assert.Equal("TRUNK", l.activezoom.ID);
+            InvObj io = l.Inv["WRENCH"];
+            DragIO("WRENCH", At(l.activezoom.FindLD("SPAREWHEEL")));
+            Assert.True(Until(() => io.APCI.localPosition == CONSTS.APCIORG, 1f));
+            NoErrors();
+        }
+
         // J41: with the only piece left in a closed close-up, the hint marks the spot that opens it.
         [Fact]
         public void J41_HintShowsTheSpotOfACloseUpWithAPiece()

@@ -254,6 +254,22 @@ namespace Game.Tests
             LevelDone(22);
         }
 
+        // J61: frogs tapped while the skip plays its moves make no move of their own; the skip
+        // completes the level.
+        [Fact]
+        public void J61_SkipNotDisturbedByTaps()
+        {
+            MG_L22_FROGS mg = null;
+            Boot();
+            Level l = StartLevel(22, ls => mg = Frogs(ls));
+            l.ShowZoom("FROGS");
+            Seconds(0.5f);
+            mg.SkipMG();
+            Seconds(1.66f);	// just after the first jump
+            for (int t = 0; t < 7; t++) mg.TileClicked(t);
+            LevelDone(22);
+        }
+
         // J62: each tap moves a lever one of three positions; other positions leave the puzzle
         // open; the positions are saved and restored; 2, 2, 1, 1, 2, 1 opens the secret door and
         // completes the level.
@@ -318,6 +334,26 @@ namespace Game.Tests
             Assert.True(l.IsActiveLI("CLOSEDSHIPDOOR"));
             Lever(3);
             Assert.True(Until(() => !l.IsActiveLI("CLOSEDSHIPDOOR")));
+            LevelDone(32);
+        }
+
+        // J65: a lever tapped while the skip plays its levers flips nothing; the skip opens the door.
+        [Fact]
+        public void J65_SkipNotDisturbedByTaps()
+        {
+            MG_L32_DOOR mg = null;
+            Boot();
+            Level l = StartLevel(32, ls => mg = Door(ls));
+            l.ShowZoom("DOOR");
+            Seconds(0.5f);
+            Assert.True(Actions.CheckForAction(new Actions.ActionPair(32, "LEVER3", "DOOR")));
+            Assert.True(Until(() => mg.c2dLever[3].enabled && !GC.Instance.blockUI));
+            mg.SkipMG();
+            Assert.True(Until(() => mg.phase == 20));
+            Assert.True(Until(() => mg.phase == 0));
+            Frames(2);
+            mg.OnClickLever(2);
+            Assert.True(Until(() => !l.IsActiveLI("CLOSEDSHIPDOOR"), 15f));
             LevelDone(32);
         }
 

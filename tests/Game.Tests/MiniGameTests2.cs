@@ -8,8 +8,9 @@ namespace Game.Tests
     public class MiniGameTests2
     {
         // J57: the five tile groups placed on the board start the puzzle (15 shuffled tiles, one
-        // already on its slot); a tile dropped away from its slot goes back; the placed tiles and
-        // the shuffle are restored; each tile dragged onto its own slot completes the level.
+        // already on its slot); a tile dropped away from its slot goes back; a placed tile stays on
+        // its slot; the placed tiles and the shuffle are restored; each tile dragged onto its own
+        // slot completes the level.
         [Fact]
         public void J57_Tiles()
         {
@@ -30,6 +31,9 @@ namespace Game.Tests
             Assert.False(Placed(first));
             DragPointer(home, Slot(first) + new Vector3(50, 0));
             Assert.True(Placed(first));
+            Assert.Equal(Slot(first), mg.clTiles[first].transform.position);
+            DragPointer(Slot(first), Slot(first) + new Vector3(300, -300));
+            Seconds(0.5f);
             Assert.Equal(Slot(first), mg.clTiles[first].transform.position);
             Vector3 secondHome = mg.clTiles[second].transform.localPosition;
 
