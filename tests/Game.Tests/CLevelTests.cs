@@ -279,8 +279,9 @@ namespace Game.Tests
             NoErrors();
         }
 
-        // J87: the menu dims the game and pauses the hourglass and the music; closing resumes;
-        // "go to map" leaves for the Map without an award, and nothing stays paused there.
+        // J87: the menu dims the game and pauses the hourglass and the music (a piece tapped under
+        // it stays put); closing resumes; "go to map" leaves for the Map without an award, and
+        // nothing stays paused there.
         [Fact]
         public void J87_PauseAndLeave()
         {
@@ -289,6 +290,10 @@ namespace Game.Tests
             EnterCLevel(1);
             TapTutorial(TS.TS_CLT2);
             UntilRunning();
+            CLT2P p0 = CLT2.Instance.CLT2Ps[0];
+            DragPiece(p0, new Vector3(800f, -700f));
+            Seconds(0.6f);
+            Vector3 rest = p0.transform.localPosition;
             CvsManager_MainMenu mm = gc.cvsmgrMainMenu;
             Click(gc.MF.BtnMenu.gameObject);
             Assert.True(mm.pnlMain.gameObject.activeSelf);
@@ -296,8 +301,10 @@ namespace Game.Tests
             Assert.Equal(1f, gc.faderDimGame.GetColor(0).a);
             Assert.True(GC.gamepaused);
             float t = gc.HG.timer;
+            Tap(p0.transform.TransformPoint(p0.offsetStill), gc.camMain);
             Seconds(2f);
             Assert.Equal(t, gc.HG.timer);
+            Assert.Equal(rest, p0.transform.localPosition);
 
             Click(mm.btnClose.gameObject);
             Assert.True(Until(() => !mm.pnlMain.gameObject.activeSelf));
