@@ -3,7 +3,7 @@
  * folder, saved progress, menus, services, the StartScreen), keeps the state every scene shares
  * (progress, awards, pointer, frame time), saves and loads it, loads scenes behind the dim layer and
  * holds the persistent objects the scenes reach through GC.Instance. Screen, audio, sign-in and the
- * smaller helpers are in GC.2.cs.
+ * smaller helpers are in GC.ScreenAudioServices.cs.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -60,7 +60,7 @@ namespace Game
 		//   jigsaw awards photo cl/3, one per chapter;
 		// - a collection level opens after levels 3, 6 and 9 of its chapter (the first one after
 		//   level 3, where the map shows TS_1stCLEVEL);
-		// - map picture i also shows once the level whose story turns it on (game.md §3) is done;
+		// - map picture i also shows once the level whose story turns it on is done;
 		//   picture 0 shows from the start;
 		// - artifact prices spend exactly the 90 diamonds of the 18 collection levels.
 		public int[] CLTYPE = { 1, 2, 3, 1, 2, 3, 1, 2, 3, 1, 2, 3, 1, 2, 3, 1, 2, 3 };
@@ -158,7 +158,7 @@ namespace Game
 			else if (scene == "GameIntro") StartCoroutine(GameIntro());
 		}
 
-		// gaps.md §C.13
+		// Every load of StartScreen: set up its canvases and the menu, start the music and show it.
 		void SetupStartScreen() {
 			cvsmgrStartScreen = FindObjectOfType<CvsManager_StartScreen>();
 			SetupScreenStartScreen();
@@ -170,7 +170,7 @@ namespace Game
 			cvsmgrStartScreen.ShowMainButtons();
 		}
 
-		// The GameIntro scene has no script (gaps.md §C.14): show it until the player taps.
+		// The GameIntro scene has no script: show it until the player taps.
 		IEnumerator GameIntro() {
 			UnDimGame();
 			while (faderDimGame.fading) yield return null;

@@ -1,5 +1,5 @@
 // Mini-game of level 44, the rotators behind the mechanism door (found by ID "ROTATORS"). Its rule
-// is not in the source: Actions.5 only calls the inherited ResetMG(-1) once the four heads are
+// is not in the source: Actions.C4_L10-C5_L09.cs only calls the inherited ResetMG(-1) once the four heads are
 // placed and the door opens, and skipping it opens the temple door. It keeps the skip-puzzle state
 // with the level save.
 using System.Xml;

@@ -1,4 +1,4 @@
-// Pose numbers for Person.SetPose (DKAnimator clip "Pose" + pose.ToString("d2")), used in Cinematics.15.
+// Pose numbers for Person.SetPose (DKAnimator clip "Pose" + pose.ToString("d2")), used in Cinematics.Levels43-45.cs.
 // The clip numbers live in the scenes, not in the code; these are numbered 0..12 in alphabetical order.
 namespace Game
 {
