@@ -1,6 +1,6 @@
 /*
- * The shared helper's collection-level part: the CLT1_Cn, CLT2_Cn and CLT3_Cn scenes as game.md §1
- * and §6 describe them — CLevel with ALBG, ACLOs (CLO_<id> objects with PolygonCollider2D and
+ * The shared helper's collection-level part: the CLT1_Cn, CLT2_Cn and CLT3_Cn scenes as the code reads
+ * them — CLevel with ALBG, ACLOs (CLO_<id> objects with PolygonCollider2D and
  * SpriteMask), ACLOTF and the clmsg penalty message; CLT2 with ABOARD, 20 pieces and 20 side places;
  * CLT3 with AMICE (CLT3_Mouse objects whose Clickable calls Collect, as wired in the scene), the
  * mask msm and the counter tmptNumMice — entered as the Map's collection tokens do, and played

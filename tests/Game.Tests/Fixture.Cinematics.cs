@@ -1,5 +1,5 @@
 /*
- * The shared helper's cinematics part: a LevelIntroNN / LevelOutroNN scene as game.md §1 describes
+ * The shared helper's cinematics part: a LevelIntroNN / LevelOutroNN scene as the code reads
  * it — a scene root holding the Cinematics object (cinematicName = the story), APERSONS with one
  * CH_<NAME> per person the story uses (a Person with its DKAnimator clips, Mover, Fader, speech
  * bubble and waypoints), AS0–AS2, and the objects the story finds by name — entered as the Map's

@@ -1,5 +1,5 @@
 /*
- * The shared helper's level part: a LevelNN scene as game.md §1 and §6 describe it — the Level
+ * The shared helper's level part: a LevelNN scene as the code reads it — the Level
  * root with its containers ALBG, ALD, ALI, APCHS, AIOTFS, AZOOMS, ASI, AANIM, AMG, the message
  * bubble and the twinkler — and builders for the objects the level code finds in them by name:
  * LD_<id> details, LI_<id> images, SI_<id> special images, PCH_<id>_<n> hidden pieces, IOTF_<id>

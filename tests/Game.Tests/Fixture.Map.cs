@@ -1,5 +1,5 @@
 /*
- * The shared helper's map part: the Map scene as game.md §1 and §6 describe it — the Map root with
+ * The shared helper's map part: the Map scene as the code reads it — the Map root with
  * AMAPBG, AMAPIMGS (16 pictures, off until shown), ATOKEN (60 MapTokens, 10 to a 1022-unit page,
  * with their mouse, checkmark and lock renderers and a click collider), ATOKENCL (18 MapTokenCL,
  * three to a page, each with its csPath), AMAPEND, csPath through the tokens, the particle and

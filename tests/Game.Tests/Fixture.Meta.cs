@@ -1,6 +1,6 @@
 /*
  * The shared helper's meta-screen part: the Suitcase, PhotoAlbum, PrivateCollection and Auction
- * scenes as game.md §1 and §6 describe them (each root script with the fields it reads, and the
+ * scenes as the code reads them (each root script with the fields it reads, and the
  * FBBubble, trail and photo-outline effects they drive), and the way in: the Map's buttons.
  * Handlers the scenes wire by UnityEvent (OnClicked*(int), the bubble's buttons) are called by the
  * tests; BtnTRExit and the map buttons are clicked.
