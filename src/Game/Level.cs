@@ -311,19 +311,19 @@ namespace Game {
 			HandleZoom();
 			HandleMice();
 
-			bool sastetomap = false;
+			bool dosavegame = false;
 			float oldhintmeter = GC.Instance.hintmeter;
 			GC.Instance.hintmeter += (1f/60f) * GC.dt;
 			GC.Instance.hintmeter = Mathf.Clamp01(GC.Instance.hintmeter);
 			GC.Instance.MF.BtnHint.UpdateState();
-			if (oldhintmeter<1f && GC.Instance.hintmeter>=1f) { sastetomap = true; }
+			if (oldhintmeter<1f && GC.Instance.hintmeter>=1f) { dosavegame = true; }
 
 			savetimer -= GC.dt;
 			if (savetimer <= 0f && GC.Instance.hintmeter<1f) {
-				sastetomap = true;
+				dosavegame = true;
 				savetimer = SAVEPERIOD;
 			}
-			if (sastetomap) {
+			if (dosavegame) {
 				GC.Instance.SaveGame();
 			}
 		}
@@ -785,8 +785,7 @@ namespace Game {
 				SaveLevelState();
 				GC.Instance.curlevel = tl;
 
-				float ppualoss = Mathf.Max(0.3f, 0.3f);
-				float td = ppualoss + 0.5f;
+				float td = Mathf.Max(0.3f, 0.3f) + 0.5f;
 				GC.Instance.LoadScene("LevelOutro" + GC.Instance.lastcompletedlevel.ToString("d2"), false, td);
 			}
 		}

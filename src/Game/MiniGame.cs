@@ -71,10 +71,10 @@ namespace Game
             System.Xml.XmlNodeList mgdatalist = xmldoc.GetElementsByTagName("MGData");
             if (mgdatalist.Count > 0)
             {
-                System.Xml.XmlNode mlusnode = mgdatalist[0];
+                System.Xml.XmlNode ndmgdata = mgdatalist[0];
                 // Only the first MGData element is read; parse errors from a missing or
                 // non-boolean attribute are not caught here.
-                spactive = System.Boolean.Parse(mlusnode.Attributes["spactive"].Value);
+                spactive = System.Boolean.Parse(ndmgdata.Attributes["spactive"].Value);
                 UpdateSP();
             }
         }

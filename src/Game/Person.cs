@@ -93,7 +93,7 @@ namespace Game
         public float Move(float speedmult = 1f, Mover.MoveMode mode = Mover.MoveMode.MM_LINEAR)
         {
             Vector3    d = Waypoints[curWaypoint].localPosition - transform.localPosition;
-            float     completed = Mathf.Max(Mathf.Abs(d.x) / MOVESPEED.x, Mathf.Abs(d.y) / MOVESPEED.y) / speedmult;
+            float     dur = Mathf.Max(Mathf.Abs(d.x) / MOVESPEED.x, Mathf.Abs(d.y) / MOVESPEED.y) / speedmult;
 
             d.Normalize();
 
@@ -128,37 +128,37 @@ namespace Game
             string    clip = "Move" + dir;
 
             dka.Play(clip);
-            mover.MoveTo(Waypoints[curWaypoint++].localPosition, completed, mode, SAEB.SAEB_STOP, 0f);
+            mover.MoveTo(Waypoints[curWaypoint++].localPosition, dur, mode, SAEB.SAEB_STOP, 0f);
 
-            return completed;
+            return dur;
         }
 
         public float MoveS(float speedmult = 1f, Mover.MoveMode mm = Mover.MoveMode.MM_LINEAR)
         {
             Vector3    d = Waypoints[curWaypoint].localPosition - transform.localPosition;
-            float     completed = Mathf.Max(Mathf.Abs(d.x) / MOVESPEED.x, Mathf.Abs(d.y) / MOVESPEED.y) / speedmult;
+            float     dur = Mathf.Max(Mathf.Abs(d.x) / MOVESPEED.x, Mathf.Abs(d.y) / MOVESPEED.y) / speedmult;
 
             dka.Play("MoveUSuitcase");
-            mover.MoveTo(Waypoints[curWaypoint++].localPosition, completed, mm, SAEB.SAEB_STOP, 0f);
+            mover.MoveTo(Waypoints[curWaypoint++].localPosition, dur, mm, SAEB.SAEB_STOP, 0f);
 
-            return completed;
+            return dur;
         }
 
         public float MoveT(float speedmult = 1f, Mover.MoveMode mm = Mover.MoveMode.MM_LINEAR)
         {
             Vector3    d = Waypoints[curWaypoint].localPosition - transform.localPosition;
-            float     completed = Mathf.Max(Mathf.Abs(d.x) / MOVESPEED.x, Mathf.Abs(d.y) / MOVESPEED.y) / speedmult;
+            float     dur = Mathf.Max(Mathf.Abs(d.x) / MOVESPEED.x, Mathf.Abs(d.y) / MOVESPEED.y) / speedmult;
 
             dka.Play("MoveRToolbox");
-            mover.MoveTo(Waypoints[curWaypoint++].localPosition, completed, mm, SAEB.SAEB_STOP, 0f);
+            mover.MoveTo(Waypoints[curWaypoint++].localPosition, dur, mm, SAEB.SAEB_STOP, 0f);
 
-            return completed;
+            return dur;
         }
 
         public float MoveSick(float speedmult = 1f, Mover.MoveMode mm = Mover.MoveMode.MM_LINEAR)
         {
             Vector3    d = Waypoints[curWaypoint].localPosition - transform.localPosition;
-            float     completed = Mathf.Max(Mathf.Abs(d.x) / MOVESPEED.x, Mathf.Abs(d.y) / MOVESPEED.y) / speedmult;
+            float     dur = Mathf.Max(Mathf.Abs(d.x) / MOVESPEED.x, Mathf.Abs(d.y) / MOVESPEED.y) / speedmult;
 
             d.Normalize();
 
@@ -193,9 +193,9 @@ namespace Game
             string    clip = "Move" + dir + "Sick";
 
             dka.Play(clip);
-            mover.MoveTo(Waypoints[curWaypoint++].localPosition, completed, mm, SAEB.SAEB_STOP, 0f);
+            mover.MoveTo(Waypoints[curWaypoint++].localPosition, dur, mm, SAEB.SAEB_STOP, 0f);
 
-            return completed;
+            return dur;
         }
 
         public void Teleport()
