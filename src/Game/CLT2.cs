@@ -86,7 +86,7 @@ namespace Game {
 
 			yield return new WaitForSeconds(0.1f);
 
-			GC.Instance.HG.StartTime(75f);
+			GC.Instance.HG.StartTime(CONSTS.CLT2TIME);
 
 			Actions.BlockUI(false);
 

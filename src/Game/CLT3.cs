@@ -137,7 +137,7 @@ namespace Game {
 
 			ZoomIn(new Vector3(0f, 0f, GC.Instance.camMain.transform.position.z));
 
-			GC.Instance.HG.StartTime(93f);
+			GC.Instance.HG.StartTime(CONSTS.CLTIME);
 
 			Actions.BlockUI(false);
 
