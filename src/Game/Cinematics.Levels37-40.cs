@@ -29,7 +29,7 @@ namespace Game
             // Persons is indexed by a string key and its value is cast with as. A value that is
             // not a Person gives null, and the SetPose call below then throws
             // NullReferenceException; the cast itself does not fail.
-            var chKate = Persons["CH_KATE"] as Person;
+            var chKate = Persons["CH_KATE"];
             // The pose is set before Show, so the character is already in pose 1 when it appears
             // rather than in any pose it held before.
             chKate.SetPose(1);
@@ -38,11 +38,11 @@ namespace Game
             // inside Person from its own state.
             chKate.termBase = "SB_C4L07O";
             chKate.Show();
-            var chMorty = Persons["CH_MORTY"] as Person;
+            var chMorty = Persons["CH_MORTY"];
             chMorty.SetPose(1);
             chMorty.termBase = "SB_C4L07O";
             chMorty.Show();
-            var chSarita = Persons["CH_SARITA"] as Person;
+            var chSarita = Persons["CH_SARITA"];
             chSarita.SetPose(1);
             chSarita.termBase = "SB_C4L07O";
             chSarita.Show();
@@ -199,18 +199,18 @@ namespace Game
 
             yield return new WaitForSeconds(0.3f);
 
-            var chKate = Persons["CH_KATE"] as Person;
+            var chKate = Persons["CH_KATE"];
             chKate.SetPose(1);
             // termBase is assigned afresh at the start of every scene shown here and before any
             // Say, so no line in this scene is spoken with the termBase left by the previous
             // scene.
             chKate.termBase = "SB_C4L08I";
             chKate.Show();
-            var chMorty = Persons["CH_MORTY"] as Person;
+            var chMorty = Persons["CH_MORTY"];
             chMorty.SetPose(1);
             chMorty.termBase = "SB_C4L08I";
             chMorty.Show();
-            var chSarita = Persons["CH_SARITA"] as Person;
+            var chSarita = Persons["CH_SARITA"];
             chSarita.SetPose(1);
             chSarita.termBase = "SB_C4L08I";
             chSarita.Show();
@@ -371,15 +371,15 @@ namespace Game
         {
             yield return new WaitForSeconds(0.3f);
 
-            var chKate = Persons["CH_KATE"] as Person;
+            var chKate = Persons["CH_KATE"];
             chKate.SetPose(1);
             chKate.termBase = "SB_C4L08O";
             chKate.Show();
-            var chMorty = Persons["CH_MORTY"] as Person;
+            var chMorty = Persons["CH_MORTY"];
             chMorty.SetPose(1);
             chMorty.termBase = "SB_C4L08O";
             chMorty.Show();
-            var chSarita = Persons["CH_SARITA"] as Person;
+            var chSarita = Persons["CH_SARITA"];
             chSarita.SetPose(1);
             chSarita.termBase = "SB_C4L08O";
             chSarita.Show();
@@ -468,15 +468,15 @@ namespace Game
         {
             yield return new WaitForSeconds(0.3f);
 
-            var chKate = Persons["CH_KATE"] as Person;
+            var chKate = Persons["CH_KATE"];
             chKate.SetPose(1);
             chKate.termBase = "SB_C4L09I";
             chKate.Show();
-            var chMorty = Persons["CH_MORTY"] as Person;
+            var chMorty = Persons["CH_MORTY"];
             chMorty.SetPose(1);
             chMorty.termBase = "SB_C4L09I";
             chMorty.Show();
-            var chSarita = Persons["CH_SARITA"] as Person;
+            var chSarita = Persons["CH_SARITA"];
             chSarita.SetPose(1);
             chSarita.termBase = "SB_C4L09I";
             chSarita.Show();
@@ -598,15 +598,15 @@ namespace Game
         {
             yield return new WaitForSeconds(0.3f);
 
-            var chKate = Persons["CH_KATE"] as Person;
+            var chKate = Persons["CH_KATE"];
             chKate.SetPose(1);
             chKate.termBase = "SB_C4L09O";
             chKate.Show();
-            var chMorty = Persons["CH_MORTY"] as Person;
+            var chMorty = Persons["CH_MORTY"];
             chMorty.SetPose(1);
             chMorty.termBase = "SB_C4L09O";
             chMorty.Show();
-            var chSarita = Persons["CH_SARITA"] as Person;
+            var chSarita = Persons["CH_SARITA"];
             chSarita.SetPose(1);
             chSarita.termBase = "SB_C4L09O";
             chSarita.Show();
@@ -854,15 +854,15 @@ namespace Game
         {
             yield return new WaitForSeconds(0.3f);
 
-            var chKate = Persons["CH_KATE"] as Person;
+            var chKate = Persons["CH_KATE"];
             chKate.SetPose(1);
             chKate.termBase = "SB_C4L10I";
             chKate.Show();
-            var chMorty = Persons["CH_MORTY"] as Person;
+            var chMorty = Persons["CH_MORTY"];
             chMorty.SetPose(1);
             chMorty.termBase = "SB_C4L10I";
             chMorty.Show();
-            var chSarita = Persons["CH_SARITA"] as Person;
+            var chSarita = Persons["CH_SARITA"];
             chSarita.SetPose(1);
             chSarita.termBase = "SB_C4L10I";
             chSarita.Show();
