@@ -26,9 +26,6 @@ namespace Game
             // with Time.timeScale at 0 this pause and every later timed pause would never end.
             yield return new WaitForSeconds(0.3f);
 
-            // Persons is indexed by a string key and its value is cast with as. A value that is
-            // not a Person gives null, and the SetPose call below then throws
-            // NullReferenceException; the cast itself does not fail.
             var chKate = Persons["CH_KATE"];
             // The pose is set before Show, so the character is already in pose 1 when it appears
             // rather than in any pose it held before.
