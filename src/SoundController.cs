@@ -33,6 +33,7 @@ public class SoundController : MonoBehaviour
         if (Sounds.ContainsKey(snd))
         {
             Sounds[snd].asrc.Stop();
+            Sounds[snd].fs.active = false;
             SetDestroy(snd, destroy);
 
             Sounds[snd].asrc.volume = volume;

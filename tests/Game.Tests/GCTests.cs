@@ -175,5 +175,20 @@ namespace Game.Tests
             Assert.Equal(1, ranout);
             NoErrors();
         }
+
+        // A sound played again while it fades out to a stop plays on at its new volume.
+        [Fact]
+        public void SoundPlayedAgainWhileFadingOutPlaysOn()
+        {
+            GC gc = Boot();
+            gc.SfxPlay(SND.MUS_GAMEINTRO2, true);
+            gc.SfxFadeOut(SND.MUS_GAMEINTRO2, 0.5f);
+            Seconds(0.2f);
+            gc.SfxPlay(SND.MUS_GAMEINTRO2, true);
+            Seconds(1f);
+            Assert.True(gc.sfx.isPlaying(SND.MUS_GAMEINTRO2));
+            Assert.Equal(1f, gc.sfx.GetVolume(SND.MUS_GAMEINTRO2));
+            NoErrors();
+        }
     }
 }
